@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using DordeZo.Interfaces;
+
+
+namespace DordeZo.CustomRenderer
+{
+    class CustomerRenderer
+    {
+        
+    }
+
+    public class ProfileBackgroundStack : StackLayout
+    {
+        
+    }
+}

@@ -1,0 +1,145 @@
+using DordeZo.Common;
+using DordeZo.DAO;
+using DordeZo.Helpers;
+using Newtonsoft.Json;
+using Plugin.Connectivity;
+using System;
+using System.Runtime.CompilerServices;
+using System.Timers;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DordeZo.Screens
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Profile : ContentPage
+    {
+        bool pageIsVisible = false;
+        bool buttonClicked = false;
+        CommonServices csr;
+        DAO_RES_Profile response;
+        public Profile()
+        {
+            InitializeComponent();
+            csr = new CommonServices();
+            this.Title = CommonData.screenProfile;            
+        }
+
+        private void OnRefreshClick(object sender, EventArgs e)
+        {
+            getData();
+        }
+
+        protected override void OnAppearing()
+        {
+            pageIsVisible = true;
+            getData();
+            // A tracking failure is swallowed so it cannot break showing the page.
+            try
+            {
+                FASConnect.Track_App_Page(CommonData.screenProfile, "");
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+
+        protected override void OnDisappearing()
+        {
+            pageIsVisible = false;
+        }
+        
+        /// <summary>
+        /// Loads the profile only when online; buttonClicked drops any call made while one is still
+        /// running, so appearing and pressing Refresh together send a single request.
+        /// </summary>
+        public async void getData()
+        {
+            if (!CrossConnectivity.Current.IsConnected)
+            {
+                await DisplayAlert("Alert", "Please check your internet connectivity", "Ok");
+            }
+            else
+            {
+                if (!buttonClicked)
+                {
+                    buttonClicked = true;
+                    try
+                    {
+                        IsBusy = true;
+                        actLoadIndicator.IsRunning = true;
+                        actLoadIndicator.IsVisible = true;
+                        string jsonString = JsonConvert.SerializeObject(new DAO_REQ_Profile()
+                        {
+                            bpNumber = Settings.BP,
+                            salt = CommonData.salt,
+                            password = Settings.Password
+                        });
+                        // The contractor number goes both in the query string and in the JSON
+                        // body.
+                        string url = CommonData.apigeeBaseUri + "GetProfile?IP_CONTRACTOR=" + Settings.BP;
+                        var v = await csr.GetProfileDetails(url, jsonString);
+                        // Each status listed here shows the server message; any status that is
+                        // neither in this list nor 200 gets the generic unknown error instead.
+                        if (v.status.Equals("404") || v.status.Equals("500") || v.status.Equals("400") || v.status.Equals("408") || v.status.Equals("503") || v.status.Equals("401") || v.status.Equals("999"))
+                        {
+                            await DisplayAlert(CommonData.failed, v.message, "Ok");
+                        }
+                        else if (v.status.Equals("200"))
+                        {
+                            // A 200 with no data leaves the labels as they were and shows no
+                            // alert.
+                            if (v.data != null)
+                            {
+                                lblBPNo.Text = v.data.bpNumber;
+                                lblMobNo.Text = v.data.mobileNumber;
+                                lblLoyalty.Text = "Progoti club";
+                                lblDealerCode.Text = v.data.dealerCode;
+                                lblDealerLink.Text = v.data.dealerName;
+                                lblTierStatus.Text = v.data.tier;
+                                lblRolesAssigned.Text = v.data.roleDesc;
+                                // Stores the mobile number only after a successful load with data.
+                                Settings.mobileNum = v.data.mobileNumber;
+                            }
+                        }
+                        else
+                        {
+                            await DisplayAlert(CommonData.failed, CommonData.unknownError, "Ok");
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        // Shows the alert only while the page is on screen, so a request that
+                        // fails after the user has left raises no popup.
+                        if (pageIsVisible)
+                            DisplayAlert("Error", CommonData.exceptionOccured, "OK");
+
+                        // Resets the busy state here as well as in finally; finally runs after the
+                        // catch, so the reset happens twice.
+                        actLoadIndicator.IsRunning = false;
+                        actLoadIndicator.IsVisible = false;
+                        buttonClicked = false;
+                        IsBusy = false;
+                        try
+                        {
+                            FASConnect.Track_App_Exception(ex, false, "");
+                        }
+                        catch (Exception ex2)
+                        {
+                        }
+                    }
+                    finally
+                    {
+                        // Always runs, clearing the guard so a later appear or Refresh can load
+                        // again even after a failure.
+                        actLoadIndicator.IsRunning = false;
+                        actLoadIndicator.IsVisible = false;
+                        buttonClicked = false;
+                        IsBusy = false;
+                    }
+
+                }
+            }
+        }
+    }
+}

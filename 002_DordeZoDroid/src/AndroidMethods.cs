@@ -1,0 +1,15 @@
+using Android.OS;
+using DordeZo.Interface;
+
+namespace DordeZo.Droid
+{
+    class AndroidMethods : IAndroidMethods
+    {
+        public void CloseApp()
+        {
+            // Ends the whole process at once, so no activity lifecycle callbacks run after this
+            // call.
+            Process.KillProcess(Process.MyPid());
+        }
+    }
+}

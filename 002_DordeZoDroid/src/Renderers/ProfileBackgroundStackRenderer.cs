@@ -1,0 +1,26 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using DordeZo;
+using DordeZo.Droid;
+using DordeZo.Droid.Renderers;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+
+[assembly: ExportRenderer(typeof(StackLayout), typeof(ProfileBackgroundStackRenderer))]
+
+namespace DordeZo.Droid.Renderers
+{
+	class ProfileBackgroundStackRenderer : VisualElementRenderer<StackLayout>
+	{
+		/// <summary>
+		/// Registered for every StackLayout in the app, so each one, not only profile screens, gets
+		/// the bg_profile1 background once created.
+		/// </summary>
+		protected override void OnElementChanged(ElementChangedEventArgs<StackLayout> e)
+		{
+			base.OnElementChanged(e);
+			SetBackgroundResource(Resource.Drawable.bg_profile1);
+		}
+	}
+
+}
