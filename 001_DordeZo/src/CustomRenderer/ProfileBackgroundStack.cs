@@ -1,5 +1,5 @@
 using Xamarin.Forms;
-using DordeZo.Interfaces;
+using DordeZo.Interface;
 
 
 namespace DordeZo.CustomRenderer

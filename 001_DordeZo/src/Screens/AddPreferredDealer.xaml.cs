@@ -17,7 +17,7 @@ namespace DordeZo.Screens
         bool buttonClicked;
         Entry entEnterDealerBP;
         Common.CommonServices csr;
-        DAO_RES_AddDelPreferredDealer response1;
+        DAO_RES_PreferredDealer response1;
         DAO_RES_VolumeAvailable response2;
         DAO_RES_SearchDealer responsez;
         DAO_RES_PreferredDealer addpreferredResponse;

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
 using DordeZo.DAO;
-using DordeZo.MasterDAO;
 using ZXing.Net.Mobile.Forms;
 using DordeZo.Common;
 using DordeZo.Helpers;

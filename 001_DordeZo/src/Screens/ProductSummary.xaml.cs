@@ -764,13 +764,13 @@ namespace DordeZo.Screens
 
                     // The notice for a successful response with an empty list. It has the same
                     // layout as the failure notice, but no alert is shown.
-                    ContentView View = new ContentView
+                    ContentView emptyView = new ContentView
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.StartAndExpand
             };
 
-            RelativeLayout relayout = new RelativeLayout
+            RelativeLayout emptyRelayout = new RelativeLayout
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand
@@ -801,13 +801,13 @@ namespace DordeZo.Screens
             };
 
             stkvw8.Children.Add(avlblTxt);
-            relayout.Children.Add(box,
+            emptyRelayout.Children.Add(box,
                                 Constraint.Constant(0),
                                 Constraint.Constant(0),
                                 Constraint.RelativeToParent((parent) => { return parent.Width; }),
                                 Constraint.RelativeToParent((parent) => { return parent.Height; }));
 
-            relayout.Children.Add(stkvw8,
+            emptyRelayout.Children.Add(stkvw8,
                                     Constraint.RelativeToView(box, (parent, sibling) => {
                                         return sibling.X;
                                     }),
@@ -819,8 +819,8 @@ namespace DordeZo.Screens
                                     }),
                                     null);
 
-            View.Content = relayout;
-            stkSummary.Children.Add(View);
+            emptyView.Content = emptyRelayout;
+            stkSummary.Children.Add(emptyView);
 
             IsBusy = false;
                     }

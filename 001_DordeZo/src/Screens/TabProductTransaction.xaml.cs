@@ -1,6 +1,5 @@
 using DordeZo.Common;
 using DordeZo.Screens.Views;
-using DordeZo.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

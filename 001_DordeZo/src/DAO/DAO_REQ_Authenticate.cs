@@ -1,0 +1,11 @@
+namespace DordeZo.DAO
+{
+    public class DAO_REQ_Authenticate
+    {
+        public string bpNumber { get; set; }
+        public string password { get; set; }
+        public string version { get; set; }
+        public string source { get; set; }
+        public string salt { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace DordeZo.DAO
+{
+    public class DAO_REQ_QRScanner
+    {
+    }
+}

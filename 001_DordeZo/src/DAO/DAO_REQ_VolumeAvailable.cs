@@ -1,0 +1,9 @@
+namespace DordeZo.DAO
+{
+    public class DAO_REQ_VolumeAvailable
+    {
+        public string bpNumber { get; set; }
+        public string salt { get; set; }
+        public string password { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace DordeZo.DAO
+{
+    public class ITITEMFROMYCOMMSetDAO_REQ_RaiseDPUTransaction
+    {
+        public string Source { get; set; }
+        public string Dealer { get; set; }
+        public string Volume { get; set; }
+        public string Contractor { get; set; }
+        public string Prod { get; set; }
+    }
+}
