@@ -68,7 +68,7 @@ namespace DordeZo.Common
             CommonData.app_version = "1.0";
             CommonData.salt = "YOUR_SALT_HERE";
             CommonData.appname = "প্রগতি ক্লাব পেইন্টার অ্যাপ";
-            CommonData.apigeeBaseUri = "https://api.painterclub.example/v1/msb_contractor/";
+            CommonData.apigeeBaseUri = System.Environment.GetEnvironmentVariable("DORDEZO_API_BASE_URI") ?? "https://api.painterclub.example/v1/msb_contractor/";
 
             CommonData.screenCheckBP = "প্রগতি ক্লাব পেইন্টার অ্যাপ";
             CommonData.screenValidatePassword = "গোপন নাম্বার যাচাই করুন";
