@@ -1,6 +1,9 @@
 using Android.OS;
+using DordeZo.Droid;
 using DordeZo.Interface;
+using Xamarin.Forms;
 
+[assembly: Dependency(typeof(AndroidMethods))]
 namespace DordeZo.Droid
 {
     class AndroidMethods : IAndroidMethods

@@ -4,7 +4,9 @@ using Firebase;
 using Firebase.Analytics;
 using Firebase.Crash;
 using DordeZo.Droid;
+using Xamarin.Forms;
 
+[assembly: Dependency(typeof(FAService))]
 namespace DordeZo.Droid
 {
     public class FAService : Interface.IFAService

@@ -8,6 +8,7 @@ using Android.Widget;
 using ZXing.Net.Mobile.Forms.Android;
 using DordeZo.Droid;
 
+[assembly: Xamarin.Forms.Dependency(typeof(MainActivity))]
 namespace DordeZo.Droid
 {
     [Activity(Label = "Progoti Club Painter App", Icon = "@drawable/logo", Theme = "@style/MainTheme", MainLauncher = true, ConfigurationChanges = Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.Orientation, ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
@@ -34,6 +35,7 @@ namespace DordeZo.Droid
             // so these are not refreshed.
             screen_width = ConvertPixelsToDp(Resources.DisplayMetrics.WidthPixels);
             screen_height = ConvertPixelsToDp(Resources.DisplayMetrics.HeightPixels);
+            ZXing.Net.Mobile.Forms.Android.Platform.Init();
             LoadApplication(new App());
         }
 
