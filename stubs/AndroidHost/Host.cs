@@ -117,7 +117,10 @@ namespace AndroidHost
         static void Tap(View view)
         {
             if (view is Button button)
+            {
                 button.SendClicked();
+                return;
+            }
             var target = Tappable(view);
             foreach (var tap in target?.GestureRecognizers.OfType<TapGestureRecognizer>() ?? Enumerable.Empty<TapGestureRecognizer>())
                 tap.SendTapped(target);
