@@ -250,7 +250,7 @@ namespace ApiServer
             {
                 var (start, end) = (ParseDate(request.Query["start"]), ParseDate(request.Query["end"]));
                 return Reply("200", "Success", state.Scans
-                    .Where(s => s.Contractor == contractor.Bp && s.Success == success && s.Date >= start && s.Date <= end)
+                    .Where(s => s.Contractor == contractor.Bp && s.Success == success && s.Date.Date >= start.Date && s.Date.Date <= end.Date)
                     .OrderByDescending(s => s.Date)
                     .Select(s => new
                     {

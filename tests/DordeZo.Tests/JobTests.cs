@@ -236,10 +236,14 @@ namespace DordeZo.Tests
         {
             using var phone = new Phone();
             phone.LogIn();
-            var successful = phone.Do("tap barcode_scanning.png", "tab 1", "tap btn_transcation_submit");
+            phone.Do("tap barcode_scanning.png", "tap bar_code_icon.png", "scan TK1002", "answer ENTER TOKEN AGAIN",
+                "type entryToken BADCODE", "tap btn_submit", "answer DONE");
+            var successful = phone.Do("tab 1", "tap btn_transcation_submit");
             Assert.Contains("| TK1004 | 30 | SUCCESS", successful);
+            Assert.Contains("| TK1002 | 40 | SUCCESS", successful);
             var unsuccessful = phone.Do("tap অসফল", "tap btn_transcation_submit");
             Assert.Contains("| XY123 | Not a Valid Barcode - XY123", unsuccessful);
+            Assert.Contains("| BADCODE |", unsuccessful);
         }
     }
 }
