@@ -218,7 +218,7 @@ namespace AndroidHost
 
         static string Describe(AlertArguments alert) => alert.Title + ": " + alert.Message + "  (" + string.Join(" / ", new[] { alert.Accept, alert.Cancel }.Where(b => b != null)) + ")";
 
-        /// <summary>Prints the page: title, menu, tabs, then each visible element in order.</summary>
+        /// <summary>Prints the page: title, menu, the busy mark, tabs, then each visible element in order.</summary>
         void Render()
         {
             listed = new List<Element>();
@@ -227,6 +227,8 @@ namespace AndroidHost
             var menu = ToolbarItems().Select(t => t.Text).ToList();
             if (menu.Count > 0)
                 Print("menu: " + string.Join(" | ", menu));
+            if (shown.Any(p => p.IsBusy))
+                Print("(busy)");
             foreach (var tabs in shown.OfType<TabbedPage>())
                 Print("tabs: " + string.Join(" | ", tabs.Children.Select((c, i) => i + ":" + c.Title + (c == tabs.CurrentPage ? "*" : ""))));
             if (page is ContentPage content)
