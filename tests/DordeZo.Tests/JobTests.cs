@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using DordeZo.Helpers;
 using Xunit;
 
@@ -9,6 +10,9 @@ namespace DordeZo.Tests
         const string Home = "barcode_scanning.png";
         const string ChangePasswordMenu = "menu গোপন নাম্বার পরিবর্তন করুন";
         const string LogoutMenu = "menu প্রস্থান";
+
+        /// <summary>As after the password is changed on another phone: the backend refuses the stored login (401).</summary>
+        static void PasswordChangedElsewhere() => Settings.Password = "changed on another phone";
 
         [Fact]
         public void StartShowsTheIdCheckAndAStoredLoginGoesHome()
@@ -144,6 +148,11 @@ namespace DordeZo.Tests
             Assert.Contains("Exterior", summary);
             Assert.Contains("Primer", summary);
             Assert.Contains("add_volume_button.png", summary);
+            // A refresh while the load still waits (here on its error alert) is ignored: one summary, one button.
+            PasswordChangedElsewhere();
+            phone.Do("menu Refresh");
+            Assert.DoesNotContain("[alert]", phone.Do("menu Refresh"));
+            Assert.Single(Regex.Matches(phone.Do("answer ok"), "add_volume_button"));
         }
 
         [Fact]
@@ -170,6 +179,12 @@ namespace DordeZo.Tests
             Assert.Contains("Colour Corner", listed);
             Assert.Contains("[toast] Dealer deleted Successfully.", phone.Do("tap বাতিল"));
             Assert.DoesNotContain("Rahman Paint House", phone.Screen);
+            // Refreshes while the load still waits (here on its error alert) leave it alone: its spinner runs, no second load starts.
+            PasswordChangedElsewhere();
+            phone.Do("menu Refresh");
+            var refreshed = phone.Do("menu Refresh", "menu Refresh");
+            Assert.DoesNotContain("[alert]", refreshed);
+            Assert.Contains("(loading)", refreshed);
         }
 
         [Fact]
@@ -180,8 +195,12 @@ namespace DordeZo.Tests
             phone.Do("tap product_lifting.png", "tap add_volume_button.png", "tap new_dealer.png");
             Assert.Contains("club dealer", phone.Do("type entEnterDealerBP d9999", "tap ok_button.png"));
             phone.Do("answer ok", "tap add_volume_button.png", "tap new_dealer.png");
+            Assert.Contains("already a preferred dealer", phone.Do("type entEnterDealerBP d2001", "tap ok_button.png", "answer ok"));
+            Assert.DoesNotContain("(loading)", phone.Do("answer ok"));
             Assert.Contains("Dealer Name : Nadia Hardware", phone.Do("type entEnterDealerBP d2003", "tap ok_button.png"));
             Assert.Contains("সফলভাবে ডিলার যোগ করা হয়েছে!", phone.Do("answer ok"));
+            // While the add, products and volume calls run (here behind the alert), search stays off.
+            Assert.DoesNotContain("[alert]", phone.Do("tap ok_button.png"));
             Assert.Contains("SILK EMULSION 4L", phone.Do("answer নির্বাচন"));
         }
 
@@ -210,6 +229,7 @@ namespace DordeZo.Tests
             Assert.Contains("এই মাসের টোকেন পয়েন্ট", dashboard);
             Assert.Contains("[image btn_scan bar_code_icon.png]", dashboard);
             Assert.DoesNotContain("[alert]", dashboard);
+            Assert.DoesNotContain("(busy)", dashboard);
         }
 
         [Fact]
@@ -223,6 +243,11 @@ namespace DordeZo.Tests
             Assert.Contains("এই কোডটি সঠিক নয়", phone.Do("answer ENTER TOKEN AGAIN", "scan NOPE"));
             var after = ThisMonthsTokenPoints(phone.Do("answer DONE", "tap ic_reload.png"));
             Assert.Equal(before + 25, after);
+            // After an error status's alert the camera scans again.
+            phone.Do("tap bar_code_icon.png");
+            PasswordChangedElsewhere();
+            Assert.Contains("Unauthorized", phone.Do("scan TK1002"));
+            Assert.Contains("[camera zxingOne] scanning", phone.Do("answer ok"));
         }
 
         static int ThisMonthsTokenPoints(string screen)

@@ -2,6 +2,7 @@ using DordeZo.DAO;
 using Newtonsoft.Json;
 using Plugin.Connectivity;
 using System;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -241,13 +242,12 @@ namespace DordeZo.Screens
                             await DisplayAlert(Common.CommonData.failed, Common.CommonData.unknownError, "Ok");
                         }
 
-                        // PreferredDealerAPICall is async void and is not awaited, so the finally
-                        // below re-enables the search button while the add, products and volume
-                        // calls are still running, and a second tap can start a parallel chain.
+                        // The add, products and volume calls are awaited, so the finally below
+                        // re-enables the search button only once the whole chain has ended.
                         if (validDealer == true)
                         {
                             //AddPreferredDealer
-                            PreferredDealerAPICall();
+                            await PreferredDealerAPICall();
                         }
                         
                         buttonClicked = false;
@@ -265,8 +265,7 @@ namespace DordeZo.Screens
                         {
                         }
 
-                        // On a 200 or an error status the try path leaves the indicator running;
-                        // only this catch hides it, and the finally resets the button state.
+                        // The finally below also hides the indicator and resets the button state.
                         actLoadIndicator.IsRunning = false;
                         actLoadIndicator.IsVisible = false;
                         buttonClicked = false;
@@ -276,6 +275,8 @@ namespace DordeZo.Screens
                     }
                     finally
                     {
+                        actLoadIndicator.IsRunning = false;
+                        actLoadIndicator.IsVisible = false;
                         buttonClicked = false;
                         imgSearch.IsEnabled = true;
                         IsBusy = false;
@@ -290,7 +291,7 @@ namespace DordeZo.Screens
         /// the dealer's volumes, then open the cart. Each step only starts after a 200 from the
         /// step before.
         /// </summary>
-        public async void PreferredDealerAPICall()
+        public async Task PreferredDealerAPICall()
         {
             if (!CrossConnectivity.Current.IsConnected)
             {
@@ -327,7 +328,7 @@ namespace DordeZo.Screens
                 {
                     // GetSelfClaimList is only reached after the user dismisses this alert.
                     await DisplayAlert(Common.CommonData.success,"সফলভাবে ডিলার যোগ করা হয়েছে!", "নির্বাচন");
-                    GetSelfClaimList();
+                    await GetSelfClaimList();
                 }
                 else if (addpreferredResponse.status.Equals("01"))
                 {
@@ -340,7 +341,7 @@ namespace DordeZo.Screens
                 else if (addpreferredResponse.status.Equals("03"))//Forcefully Update
                 {
                     // Status 03 means a forced update, which opens the store page for the
-                    // platform; the indicator stays running and no further calls follow.
+                    // platform; no further calls follow.
                     Device.OpenUri(new Uri(Device.OnPlatform<string>(Common.CommonData.iOSUpdateURL, Common.CommonData.androidUpdateURL, "")));
                 }
                 else if (addpreferredResponse.status.Equals("04"))
@@ -361,7 +362,7 @@ namespace DordeZo.Screens
         }
 
         //Volume checks*********************
-        public async void GetSelfClaimList()
+        public async Task GetSelfClaimList()
         {
             if (!CrossConnectivity.Current.IsConnected)
             {
@@ -390,7 +391,7 @@ namespace DordeZo.Screens
                 {
                     // The dealer fields still hold the values from the successful search, because
                     // this chain only starts when validDealer is true.
-                    CheckProductVolumeAvalibility(dealer_code, dealer_name);
+                    await CheckProductVolumeAvalibility(dealer_code, dealer_name);
                 }
                 else if (response2.status.Equals("01"))
                 {
@@ -424,9 +425,9 @@ namespace DordeZo.Screens
         }
         /// <summary>
         /// Opens the cart only on a 200. Any other status that is not in the error list passes
-        /// silently, with no alert and the indicator still running.
+        /// silently, with no alert.
         /// </summary>
-        public async void CheckProductVolumeAvalibility(string dealer_code, string dealername)
+        public async Task CheckProductVolumeAvalibility(string dealer_code, string dealername)
         {
             if (!CrossConnectivity.Current.IsConnected)
             {

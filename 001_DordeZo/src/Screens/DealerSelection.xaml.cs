@@ -75,6 +75,10 @@ namespace DordeZo.Screens
      
         private async void setUI()
         {
+            // A call made while a load is still awaiting the server returns here, before the try,
+            // so the finally below never clears a guard or an indicator that another load set.
+            if (buttonClicked)
+                return;
             try
             {
 

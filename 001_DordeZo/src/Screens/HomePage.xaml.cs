@@ -33,7 +33,7 @@ namespace DordeZo.Screens
 			if (!imageClicked)
 			{
 				imageClicked = true;
-				await Navigation.PushAsync(new ChangePassword());
+				await Navigation.PushAsync(new Profile());
 				// Cleared only after PushAsync completes; if the push throws, the flag stays set
 				// and all navigating tiles stop responding.
 				imageClicked = false;

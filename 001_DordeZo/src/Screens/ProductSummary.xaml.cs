@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DordeZo.Common;
@@ -33,7 +34,7 @@ namespace DordeZo.Screens
         /// Each time the page appears, the summary is reloaded, so returning from DealerSelection
         /// shows fresh data.
         /// </summary>
-        protected override void OnAppearing()
+        protected override async void OnAppearing()
         {
             pageIsVisible = true;
 
@@ -41,7 +42,7 @@ namespace DordeZo.Screens
             {
                 buttonClicked = true;
 
-                GetProductTransactionData();
+                await GetProductTransactionData();
 
                 buttonClicked = false;
             }
@@ -75,7 +76,7 @@ namespace DordeZo.Screens
             {
                 buttonClicked = true;
 
-                GetProductTransactionData();
+                await GetProductTransactionData();
 
                 buttonClicked = false;
             }
@@ -88,7 +89,7 @@ namespace DordeZo.Screens
         /// branch ran. Any exception shows a generic alert and is reported, and the finally block
         /// always hides the spinner.
         /// </summary>
-        private async void GetProductTransactionData()
+        private async Task GetProductTransactionData()
         {
             try
             {

@@ -117,6 +117,7 @@ namespace DordeZo.Screens.BarCordScan
             {
                 actLoadIndicator.IsRunning = false;
                 actLoadIndicator.IsVisible = false;
+                IsBusy = false;
             }
         }
         async void ScanBtnAction(object sender, EventArgs e)

@@ -297,7 +297,8 @@ namespace DordeZo.Screens.BarCordScan
                     _isScanning = false;
 
                     // Stops decoding but keeps the preview running. It is set back to true only on
-                    // the paths that re-arm the scanner: retry, null data, and exception.
+                    // the paths that re-arm the scanner: retry, null data, an error status once its
+                    // alert is closed, and exception.
                     this.zxingOne.IsAnalyzing = false;
                     try
                     {
@@ -325,6 +326,8 @@ namespace DordeZo.Screens.BarCordScan
                             || barCodeScan.status.Equals("401") || barCodeScan.status.Equals("999"))
                         {
                             await this.DisplayAlert(CommonData.failed, barCodeScan.message, "Ok");
+                            this.zxingOne.IsAnalyzing = true;
+                            _isScanning = true;
 
                             return;
                         }
@@ -444,6 +447,8 @@ namespace DordeZo.Screens.BarCordScan
                         else
                         {
                             await this.DisplayAlert(CommonData.failed, barCodeScan.message, "Ok");
+                            this.zxingOne.IsAnalyzing = true;
+                            _isScanning = true;
 
                             return;
                         }
