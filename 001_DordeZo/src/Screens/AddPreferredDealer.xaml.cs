@@ -59,7 +59,7 @@ namespace DordeZo.Screens
             pageIsVisible = true;
             try
             {
-                Common.FASConnect.Track_App_Page(Common.CommonData.screenProfile, "");
+                Common.FASConnect.Track_App_Page(Common.CommonData.screenDealerSearch, "");
             }
             catch (Exception delerror)
             {

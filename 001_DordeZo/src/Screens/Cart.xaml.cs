@@ -61,7 +61,7 @@ namespace DordeZo.Screens
             {
                 // A failure in page tracking is ignored so that it cannot stop the page from
                 // appearing.
-                FASConnect.Track_App_Page(CommonData.screenProfile, "");
+                FASConnect.Track_App_Page(CommonData.screenCart, "");
             }
             catch (Exception ex1)
             {

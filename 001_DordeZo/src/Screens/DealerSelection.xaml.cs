@@ -59,7 +59,7 @@ namespace DordeZo.Screens
             {
                 // Tracking failures are swallowed so analytics can never stop the page from
                 // loading.
-                FASConnect.Track_App_Page(CommonData.screenProfile, "");
+                FASConnect.Track_App_Page(CommonData.screenDealerSelection, "");
             }
             catch (System.Exception ex1)
             {
@@ -501,12 +501,10 @@ namespace DordeZo.Screens
                     }
                     else if (response2.status.Equals("200"))
                     {
-                        // On success the indicator is left running. CheckProductVolumeAvalibility
-                        // takes over and turns it off in its finally block.
+                        // On success the indicator is left running while the volume request is
+                        // awaited; the finally blocks below turn it off.
                         await Task.Delay(4);
-                        // Not awaited (async void), so this method returns while the volume
-                        // request is still running.
-                        CheckProductVolumeAvalibility(dealer_code,dealername);
+                        await CheckProductVolumeAvalibility(dealer_code,dealername);
                     }
                     else if (response2.status.Equals("01"))
                     {
@@ -539,6 +537,11 @@ namespace DordeZo.Screens
                     actLoadingIndicator.IsRunning = false;
                     actLoadingIndicator.IsVisible = false;
                 }
+                finally
+                {
+                    actLoadingIndicator.IsRunning = false;
+                    actLoadingIndicator.IsVisible = false;
+                }
 
             }
         }
@@ -548,7 +551,7 @@ namespace DordeZo.Screens
         /// Step two of choosing a dealer: fetch the volumes available from this dealer, then open
         /// the cart. It relies on response2 already being set by GetProductListApiCall.
         /// </summary>
-        public async void CheckProductVolumeAvalibility(string dealer_code, string dealername)
+        public async Task CheckProductVolumeAvalibility(string dealer_code, string dealername)
         {
             if (!CrossConnectivity.Current.IsConnected)
             {

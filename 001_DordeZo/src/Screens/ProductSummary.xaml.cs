@@ -51,7 +51,7 @@ namespace DordeZo.Screens
             // the page from appearing.
             try
             {
-                FASConnect.Track_App_Page(CommonData.screenProfile, "");
+                FASConnect.Track_App_Page(CommonData.screenSummary, "");
             }
             catch (Exception)
             {

@@ -40,7 +40,7 @@ namespace DordeZo.Screens
             pageIsVisible = true;
             try
             {
-                FASConnect.Track_App_Page(CommonData.screenProfile, "");
+                FASConnect.Track_App_Page(CommonData.screenSearchTransactions, "");
             }
             catch (Exception)
             {

@@ -134,7 +134,7 @@ namespace DordeZo.Screens.BarCordScan
                                 }
                                 else if (Regex.IsMatch(returnMessage, @"Not\sa\sValid\sBarcode\s\-\s"))
                                 {
-                                    string pattern5 = @"Not\sa\sValid\sBarcode\s\-\s";
+                                    string pattern5 = @"Not\sa\sValid\sBarcode\s\-\s(.*)";
                                     string msgString2 = returnMessage;
                                     RegexOptions options2 = RegexOptions.Multiline;
                                     foreach (Match m5 in Regex.Matches(msgString2, pattern5, options2))
@@ -351,7 +351,7 @@ namespace DordeZo.Screens.BarCordScan
                                 }
                                 else if (Regex.IsMatch(returnMessage, @"Not\sa\sValid\sBarcode\s\-\s"))
                                 {
-                                    string pattern5 = @"Not\sa\sValid\sBarcode\s\-\s";
+                                    string pattern5 = @"Not\sa\sValid\sBarcode\s\-\s(.*)";
                                     string msgString2 = returnMessage;
                                     RegexOptions options2 = RegexOptions.Multiline;
                                     foreach (Match m5 in Regex.Matches(msgString2, pattern5, options2))

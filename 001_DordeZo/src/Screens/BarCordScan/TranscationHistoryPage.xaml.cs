@@ -68,8 +68,8 @@ namespace DordeZo.Screens.BarCordScan
                 // shown rows until the next fetch.
                 transcationHistoryList.Clear();
                 list_UnsucessTranscationHistory.ItemsSource = null;
-                list_UnsucessTranscationHistory.IsVisible = false;
-                list_SucessTranscationHistory.IsVisible = true;
+                list_UnsucessTranscationHistory.IsVisible = true;
+                list_SucessTranscationHistory.IsVisible = false;
                 isSuccessful = false;
             }
         }
