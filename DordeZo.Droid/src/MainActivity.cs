@@ -61,8 +61,7 @@ namespace DordeZo.Droid
         private int ConvertPixelsToDp(float pixelValue)
         {
             // Truncates rather than rounds, e.g. 1080 px at density 2.625 gives 411 dp.
-            var dp = (int)((pixelValue) / Resources.DisplayMetrics.Density);
-            return dp;
+            return (int)(pixelValue / Resources.DisplayMetrics.Density);
         }
 
         public double getwidth()

@@ -62,7 +62,6 @@ namespace DordeZo.Common
 			// branch.
 			if (response.IsSuccessStatusCode) {
 				var content = await response.Content.ReadAsStringAsync ();
-				var validateRes = new DAO_REQ_BP_Check();
 				return JsonConvert.DeserializeObject <DAO_REQ_BP_Check>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new DAO_REQ_BP_Check{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -92,7 +91,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var validateRes = new DAO_RES_Validate_OTP();
 				return JsonConvert.DeserializeObject <DAO_RES_Validate_OTP>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new DAO_RES_Validate_OTP{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -116,7 +114,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var validateRes = new DAO_RES_Set_Password();
 				return JsonConvert.DeserializeObject <DAO_RES_Set_Password>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new DAO_RES_Set_Password{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -140,7 +137,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var validateRes = new DAO_RES_Authenticate ();
 				return JsonConvert.DeserializeObject <DAO_RES_Authenticate>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new DAO_RES_Authenticate{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -164,7 +160,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var validateRes = new DAO_RES_ForgotPassword ();
 				return JsonConvert.DeserializeObject <DAO_RES_ForgotPassword>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new DAO_RES_ForgotPassword{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -200,7 +195,6 @@ namespace DordeZo.Common
 				System.Console.WriteLine("response GetProductsAPI:>" + response);
 				if (response.IsSuccessStatusCode) {
 					content = await response.Content.ReadAsStringAsync ();
-					var validateRes = new DAO_RES_VolumeAvailable();
 					return JsonConvert.DeserializeObject <DAO_RES_VolumeAvailable>(content);
 				}else if(response.StatusCode == HttpStatusCode.NotFound){
 					return new DAO_RES_VolumeAvailable{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -234,7 +228,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var validateRes = new Profile_Response ();
 				return JsonConvert.DeserializeObject <Profile_Response>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new Profile_Response{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -291,7 +284,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var validateRes = new LoyaltyPoints_Response ();
 				return JsonConvert.DeserializeObject <LoyaltyPoints_Response>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new LoyaltyPoints_Response{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -319,7 +311,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var validateRes = new DAO_RES_DealerSelection ();
 				var responseObject = JsonConvert.DeserializeObject <DAO_RES_DealerSelection>(content);
 				// Prints the object's ToString text, which is its type name unless
 				// DAO_RES_DealerSelection overrides it.
@@ -376,7 +367,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var vTTransactions = new DAO_RES_DPUTransactions ();
 				return JsonConvert.DeserializeObject <DAO_RES_DPUTransactions>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new DAO_RES_DPUTransactions{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -456,7 +446,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var scanRespond = new DAO_RES_SearchDealer();
 				return JsonConvert.DeserializeObject <DAO_RES_SearchDealer>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new DAO_RES_SearchDealer{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -482,7 +471,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var scanRespond = new DAO_RES_PreferredDealer();
 				return JsonConvert.DeserializeObject <DAO_RES_PreferredDealer>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new DAO_RES_PreferredDealer{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -508,7 +496,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var validateRes = new DAO_ProductSummary_Response ();
 				return JsonConvert.DeserializeObject <DAO_ProductSummary_Response>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new DAO_ProductSummary_Response{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -535,7 +522,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var validateRes = new DAO_RES_RaiseDPUTransaction ();
 				return JsonConvert.DeserializeObject <DAO_RES_RaiseDPUTransaction>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new DAO_RES_RaiseDPUTransaction{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -587,7 +573,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var scanRespond = new DAO_RES_TokenBarcodeSummary();
 				return JsonConvert.DeserializeObject <DAO_RES_TokenBarcodeSummary>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new DAO_RES_TokenBarcodeSummary{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -613,7 +598,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var scanRespond = new DAO_RES_SuccessfullTransactionHistory();
 				return JsonConvert.DeserializeObject <DAO_RES_SuccessfullTransactionHistory>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new DAO_RES_SuccessfullTransactionHistory{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -640,7 +624,6 @@ namespace DordeZo.Common
 			var response  = await getGetResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
-				var scanRespond = new DAO_RES_BarCodeScan();
 				return JsonConvert.DeserializeObject <DAO_RES_BarCodeScan>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
 				return new DAO_RES_BarCodeScan{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
@@ -672,7 +655,6 @@ namespace DordeZo.Common
 				System.Console.WriteLine("response GetProductVolumeByDealerAPI:>" + response);
 				if (response.IsSuccessStatusCode) {
 					content = await response.Content.ReadAsStringAsync ();
-					var scanRespond = new DAO_RES_ProductVolumeByDealer ();
 					return JsonConvert.DeserializeObject <DAO_RES_ProductVolumeByDealer>(content);
 				}else if(response.StatusCode == HttpStatusCode.NotFound){
 					return new DAO_RES_ProductVolumeByDealer{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};

@@ -374,7 +374,6 @@ namespace DordeZo.Screens
                 actLoadIndicator.IsRunning = true;
                 actLoadIndicator.IsVisible = true;
 
-                var authValue = System.Text.Encoding.ASCII.GetBytes("abc123");
                 var content = JsonConvert.SerializeObject(new DAO_REQ_VolumeAvailable()
                 {
                     bpNumber = Helpers.Settings.BP,

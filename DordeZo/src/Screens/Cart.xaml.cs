@@ -204,7 +204,6 @@ namespace DordeZo.Screens
                                 if (dataCount > -1)
                                 {
                                     ProductVolumeDealerList t = responseProductVolume.data[dataCount];
-                                    string availableVolume = t.Salevol;
                                     dealer = t.Dealer;
                                     Console.WriteLine(t.Salevol);
                                 }
@@ -279,14 +278,11 @@ namespace DordeZo.Screens
                                 if (Regex.IsMatch(msg, @"DPU\sRequest\s\-\s(\d{8,10})\shas\sbeen\screated\ssuccessfully !!!"))
                                 {
                                     string pattern = @"DPU\sRequest\s\-\s(\d{8,10})\shas\sbeen\screated\ssuccessfully !!!";
-                                    string text = msg;
-
-                                    RegexOptions options = RegexOptions.Multiline;
 
 
                                     // If there are several matches, only the request number from
                                     // the last one ends up in the message.
-                                    foreach (Match match in Regex.Matches(text, pattern, options))
+                                    foreach (Match match in Regex.Matches(msg, pattern, RegexOptions.Multiline))
                                     {
                                         msg = "সফলভাবে ডিপিইউ অনুরোধ- " + match.Groups[1].Value + " তৈরি হয়েছে!";
                                     }

@@ -114,7 +114,7 @@ namespace DordeZo.Screens
                                                                                       password = Helpers.Settings.Password
                                                                                   });
 
-                string _tertiaryUrl = CommonData.apigeeBaseUri+"VT_Summary?IP_CONTRACTOR="+Helpers.Settings.BP+"";
+                string _tertiaryUrl = CommonData.apigeeBaseUri+"VT_Summary?IP_CONTRACTOR="+Helpers.Settings.BP;
                 // The result is kept in the field so it stays set after the method returns. Every
                 // branch below reads response.status, so a null response or status throws and ends
                 // up in the catch block.

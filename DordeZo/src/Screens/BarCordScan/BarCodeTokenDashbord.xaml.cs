@@ -54,7 +54,7 @@ namespace DordeZo.Screens.BarCordScan
                 actLoadIndicator.IsRunning = true;
                 actLoadIndicator.IsVisible = true;
                 string str = JsonConvert.SerializeObject(new DAO_REQ_Profile { bpNumber = Settings.BP, salt = CommonData.salt, password = Settings.Password });
-                string appurl = CommonData.apigeeBaseUri + "TTSummary?IP_CONTRACTOR="+ Settings.BP + "";
+                string appurl = CommonData.apigeeBaseUri + "TTSummary?IP_CONTRACTOR="+ Settings.BP;
                 response = await csr.TokenDashBoard(appurl, str);
                 // Status is compared as a string, so the codes must match the service text
                 // exactly: "01" and "1" differ. A null status throws here and lands in the catch

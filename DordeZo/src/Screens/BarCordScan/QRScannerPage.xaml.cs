@@ -120,13 +120,11 @@ namespace DordeZo.Screens.BarCordScan
                                     // Shown as the contractor not yet being registered with the
                                     // club.
                                     string pattern4 = @"No\sMSB\sPARTNER\sfound\sfor\smobile no\.";
-                                    string msgString = returnMessage;
-                                    RegexOptions options = RegexOptions.Multiline;
                                     // Every match overwrites returnMessage, so the last match
                                     // decides. For these fixed patterns the text is simply
                                     // replaced. Multiline has no effect because the pattern has no
                                     // anchors.
-                                    foreach (Match m4 in Regex.Matches(msgString, pattern4, options))
+                                    foreach (Match m4 in Regex.Matches(returnMessage, pattern4, RegexOptions.Multiline))
                                     {
                                         returnMessage = "আপনার প্রগতি ক্লাবের রেজিস্ট্রেশন সম্পন্ন হয়নি। " +
                                             "রেজিস্ট্রেশনের জন্য অনুগ্রহ করে বিক্রয় প্রতিনিধির সাথে যোগাযোগ করুন।";
@@ -135,9 +133,7 @@ namespace DordeZo.Screens.BarCordScan
                                 else if (Regex.IsMatch(returnMessage, @"Not\sa\sValid\sBarcode\s\-\s"))
                                 {
                                     string pattern5 = @"Not\sa\sValid\sBarcode\s\-\s(.*)";
-                                    string msgString2 = returnMessage;
-                                    RegexOptions options2 = RegexOptions.Multiline;
-                                    foreach (Match m5 in Regex.Matches(msgString2, pattern5, options2))
+                                    foreach (Match m5 in Regex.Matches(returnMessage, pattern5, RegexOptions.Multiline))
                                     {
                                         returnMessage = m5.Groups[1].Value + " এই কোডটি সঠিক নয়। অনুগ্রহ করে পুনরায় কোডটি চেক করুন অথবা অন্য টোকেন ব্যবহার করুন।";
                                     }
@@ -149,9 +145,7 @@ namespace DordeZo.Screens.BarCordScan
                                     // 340", they give 25 and 340. [\d.] also lets a decimal like
                                     // 12.5 through.
                                     string pattern = @"Thank\syou\sfor\susing\sCALVETO\sproduct\.\sYour\saccount\shas\sbeen\scredited\swith\s([\d.]+)\sMS\sPoints\.\sYour\stotal\spoints\sare\s([\d.]+)";
-                                    string msgString1 = returnMessage;
-                                    RegexOptions options1 = RegexOptions.Multiline;
-                                    foreach (Match m in Regex.Matches(msgString1, pattern, options1))
+                                    foreach (Match m in Regex.Matches(returnMessage, pattern, RegexOptions.Multiline))
                                     {
                                         returnMessage = "আপনার অ্যাকাউন্টে টোকেনের " + m.Groups[1].Value + " পয়েন্ট  জমা হয়েছে এবং প্রগতি ক্লাব মোট পয়েন্ট "+m.Groups[2].Value;
                                     }
@@ -162,9 +156,7 @@ namespace DordeZo.Screens.BarCordScan
                                     // space, and it is appended after the hyphen in the Bengali
                                     // text.
                                     string pattern1 = @"This\sbarcode\shas\salready\sbeen\sscanned\sby(.+)";
-                                    string msgString4 = returnMessage;
-                                    RegexOptions options4 = RegexOptions.Multiline;
-                                    foreach (Match m in Regex.Matches(msgString4, pattern1, options4))
+                                    foreach (Match m in Regex.Matches(returnMessage, pattern1, RegexOptions.Multiline))
                                     {
                                         returnMessage = "এই টোকেনটি আগে ব্যবহৃত হয়েছে-" + m.Groups[1].Value;
                                     }
@@ -174,9 +166,7 @@ namespace DordeZo.Screens.BarCordScan
                                     // Shown to the user as no points being given for this token at
                                     // present.
                                     string pattern7 = @"Barcode\sScan\sDate\sis\sNOT\sOK\.";
-                                    string msgString7 = returnMessage;
-                                    RegexOptions options7 = RegexOptions.Multiline;
-                                    foreach (Match m7 in Regex.Matches(msgString7, pattern7, options7))
+                                    foreach (Match m7 in Regex.Matches(returnMessage, pattern7, RegexOptions.Multiline))
                                     {
                                         returnMessage = "বর্তমানে এই টোকেনের বিপরীতে কোনো পয়েন্ট দেওয়া হচ্ছে না। " +
                                             "অনুগ্রহ করে কিছুদিন পর আবার চেষ্টা করুন।";
@@ -186,9 +176,7 @@ namespace DordeZo.Screens.BarCordScan
                                 {
                                     // Shown as the contractor's account being inactive.
                                     string pattern8 = @"Currently\syour\saccount\sis\sinactive\.";
-                                    string msgString8 = returnMessage;
-                                    RegexOptions options8 = RegexOptions.Multiline;
-                                    foreach (Match m8 in Regex.Matches(msgString8, pattern8, options8))
+                                    foreach (Match m8 in Regex.Matches(returnMessage, pattern8, RegexOptions.Multiline))
                                     {
                                         returnMessage = "বর্তমানে আপনার অ্যাকাউন্টটি নিষ্ক্রিয় রয়েছে। " +
                                             "অনুগ্রহ করে বিক্রয় প্রতিনিধির সাথে যোগাযোগ করুন।";
@@ -199,9 +187,7 @@ namespace DordeZo.Screens.BarCordScan
                                     // This server message is shown as the token being currently
                                     // inactive.
                                     string pattern9 = @"This\sscratch\-code\sis\savailable\sin\sZMSB_PBM_CI";
-                                    string msgString9 = returnMessage;
-                                    RegexOptions options9 = RegexOptions.Multiline;
-                                    foreach (Match m9 in Regex.Matches(msgString9, pattern9, options9))
+                                    foreach (Match m9 in Regex.Matches(returnMessage, pattern9, RegexOptions.Multiline))
                                     {
                                         returnMessage = "বর্তমানে এই টোকেনটি নিষ্ক্রিয় রয়েছে। " +
                                             "অনুগ্রহ করে কিছুদিন পর আবার চেষ্টা করুন।";
@@ -341,9 +327,7 @@ namespace DordeZo.Screens.BarCordScan
                                 if (Regex.IsMatch(returnMessage, @"No\sMSB\sPARTNER\sfound\sfor\smobile no\."))
                                 {
                                     string pattern4 = @"No\sMSB\sPARTNER\sfound\sfor\smobile no\.";
-                                    string msgString = returnMessage;
-                                    RegexOptions options = RegexOptions.Multiline;
-                                    foreach (Match m4 in Regex.Matches(msgString, pattern4, options))
+                                    foreach (Match m4 in Regex.Matches(returnMessage, pattern4, RegexOptions.Multiline))
                                     {
                                         returnMessage = "আপনার প্রগতি ক্লাবের রেজিস্ট্রেশন সম্পন্ন হয়নি। " +
                                             "রেজিস্ট্রেশনের জন্য অনুগ্রহ করে বিক্রয় প্রতিনিধির সাথে যোগাযোগ করুন।";
@@ -352,9 +336,7 @@ namespace DordeZo.Screens.BarCordScan
                                 else if (Regex.IsMatch(returnMessage, @"Not\sa\sValid\sBarcode\s\-\s"))
                                 {
                                     string pattern5 = @"Not\sa\sValid\sBarcode\s\-\s(.*)";
-                                    string msgString2 = returnMessage;
-                                    RegexOptions options2 = RegexOptions.Multiline;
-                                    foreach (Match m5 in Regex.Matches(msgString2, pattern5, options2))
+                                    foreach (Match m5 in Regex.Matches(returnMessage, pattern5, RegexOptions.Multiline))
                                     {
                                         returnMessage = m5.Groups[1].Value + " এই কোডটি সঠিক নয়। অনুগ্রহ করে পুনরায় কোডটি চেক করুন অথবা অন্য টোকেন ব্যবহার করুন।";
                                     }
@@ -362,9 +344,7 @@ namespace DordeZo.Screens.BarCordScan
                                 else if (Regex.IsMatch(returnMessage, @"Thank\syou\sfor\susing\sCALVETO\sproduct\.\sYour\saccount\shas\sbeen\scredited\swith\s[\d.]+\sMS\sPoints\.\sYour\stotal\spoints\sare\s[\d.]+"))
                                 {
                                     string pattern = @"Thank\syou\sfor\susing\sCALVETO\sproduct\.\sYour\saccount\shas\sbeen\scredited\swith\s([\d.]+)\sMS\sPoints\.\sYour\stotal\spoints\sare\s([\d.]+)";
-                                    string msgString1 = returnMessage;
-                                    RegexOptions options1 = RegexOptions.Multiline;
-                                    foreach (Match m in Regex.Matches(msgString1, pattern, options1))
+                                    foreach (Match m in Regex.Matches(returnMessage, pattern, RegexOptions.Multiline))
                                     {
                                         // Same as the manual path, except the Bengali sentence
                                         // ends with "।".
@@ -374,9 +354,7 @@ namespace DordeZo.Screens.BarCordScan
                                 else if (Regex.IsMatch(returnMessage, @"This\sbarcode\shas\salready\sbeen\sscanned\sby.+"))
                                 {
                                     string pattern1 = @"This\sbarcode\shas\salready\sbeen\sscanned\sby(.+)";
-                                    string msgString4 = returnMessage;
-                                    RegexOptions options4 = RegexOptions.Multiline;
-                                    foreach (Match m in Regex.Matches(msgString4, pattern1, options4))
+                                    foreach (Match m in Regex.Matches(returnMessage, pattern1, RegexOptions.Multiline))
                                     {
                                         returnMessage = "এই টোকেনটি আগে ব্যবহৃত হয়েছে-" + m.Groups[1].Value;
                                     }
@@ -384,9 +362,7 @@ namespace DordeZo.Screens.BarCordScan
                                 else if (Regex.IsMatch(returnMessage, @"Barcode\sScan\sDate\sis\sNOT\sOK\."))
                                 {
                                     string pattern7 = @"Barcode\sScan\sDate\sis\sNOT\sOK\.";
-                                    string msgString7 = returnMessage;
-                                    RegexOptions options7 = RegexOptions.Multiline;
-                                    foreach (Match m7 in Regex.Matches(msgString7, pattern7, options7))
+                                    foreach (Match m7 in Regex.Matches(returnMessage, pattern7, RegexOptions.Multiline))
                                     {
                                         returnMessage = "বর্তমানে এই টোকেনের বিপরীতে কোনো পয়েন্ট দেওয়া হচ্ছে না। " +
                                             "অনুগ্রহ করে কিছুদিন পর আবার চেষ্টা করুন।";
@@ -395,9 +371,7 @@ namespace DordeZo.Screens.BarCordScan
                                 else if (Regex.IsMatch(returnMessage, @"Currently\syour\saccount\sis\sinactive\."))
                                 {
                                     string pattern8 = @"Currently\syour\saccount\sis\sinactive\.";
-                                    string msgString8 = returnMessage;
-                                    RegexOptions options8 = RegexOptions.Multiline;
-                                    foreach (Match m8 in Regex.Matches(msgString8, pattern8, options8))
+                                    foreach (Match m8 in Regex.Matches(returnMessage, pattern8, RegexOptions.Multiline))
                                     {
                                         returnMessage = "বর্তমানে আপনার অ্যাকাউন্টটি নিষ্ক্রিয় রয়েছে। " +
                                             "অনুগ্রহ করে বিক্রয় প্রতিনিধির সাথে যোগাযোগ করুন।";
@@ -406,9 +380,7 @@ namespace DordeZo.Screens.BarCordScan
                                 else if (Regex.IsMatch(returnMessage, @"This\sscratch\-code\sis\savailable\sin\sZMSB_PBM_CI"))
                                 {
                                     string pattern9 = @"This\sscratch\-code\sis\savailable\sin\sZMSB_PBM_CI";
-                                    string msgString9 = returnMessage;
-                                    RegexOptions options9 = RegexOptions.Multiline;
-                                    foreach (Match m9 in Regex.Matches(msgString9, pattern9, options9))
+                                    foreach (Match m9 in Regex.Matches(returnMessage, pattern9, RegexOptions.Multiline))
                                     {
                                         returnMessage = "বর্তমানে এই টোকেনটি নিষ্ক্রিয় রয়েছে। " +
                                             "অনুগ্রহ করে কিছুদিন পর আবার চেষ্টা করুন।";

@@ -138,8 +138,7 @@ namespace DordeZo.Screens.BarCordScan
                                 double ms = Convert.ToDouble(result.DATE.Replace("/Date(", "").Replace(")/", ""));
                                 System.DateTime dt = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
                                 dt = dt.AddSeconds(Math.Round(ms / 1000));
-                                var dateString = dt.ToString("dd-MM-yyyy");
-                                result.DATE = Convert.ToString(dateString);
+                                result.DATE = dt.ToString("dd-MM-yyyy");
                             }
                             catch (Exception)
                             {
@@ -148,13 +147,12 @@ namespace DordeZo.Screens.BarCordScan
                             }
                             try
                             {
-                                // The cast attaches the device's local offset, but only the clock
+                                // The conversion attaches the device's local offset, but only the clock
                                 // part is shown. The "hh:mm tt" format is 12-hour, so "143005"
                                 // shows as 02:30 PM, with the AM/PM text taken from the current
                                 // culture.
-                                DateTimeOffset time = (DateTimeOffset)UnixTimestampToDateTime(result.TIME);
-                                var timeString = time.ToString("hh:mm tt");
-                                result.TIME = timeString.ToString();
+                                DateTimeOffset time = UnixTimestampToDateTime(result.TIME);
+                                result.TIME = time.ToString("hh:mm tt");
                             }
                             catch
                             {
@@ -211,8 +209,7 @@ namespace DordeZo.Screens.BarCordScan
                                 double ms = Convert.ToDouble(result.DATE.Replace("/Date(", "").Replace(")/", ""));
                                 System.DateTime dt = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
                                 dt = dt.AddSeconds(Math.Round(ms / 1000));
-                                var dateString = dt.ToString("dd-MM-yyyy");
-                                result.DATE = Convert.ToString(dateString);
+                                result.DATE = dt.ToString("dd-MM-yyyy");
                             }
                             catch (Exception)
                             {
@@ -220,9 +217,8 @@ namespace DordeZo.Screens.BarCordScan
                             }
                             try
                             {
-                                DateTimeOffset time = (DateTimeOffset)UnixTimestampToDateTime(result.TIME);
-                                var timeString = time.ToString("hh:mm tt");
-                                result.TIME = timeString.ToString();
+                                DateTimeOffset time = UnixTimestampToDateTime(result.TIME);
+                                result.TIME = time.ToString("hh:mm tt");
                             }
                             catch
                             {

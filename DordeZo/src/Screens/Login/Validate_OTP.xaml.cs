@@ -75,7 +75,7 @@ namespace DordeZo.Screens.Login
                         BP_Number = bpNumber,
                         password = "",
                         imei = "",
-                        otp = entOTP.Text.ToString(),
+                        otp = entOTP.Text,
                         source = "CONTRACTOR_APP",
                         mobile_No = "",
                         version = CommonData.app_version
@@ -97,7 +97,7 @@ namespace DordeZo.Screens.Login
                         else if (response.status.Equals("200"))
                         {
                             // The same OTP is handed on to password setup.
-                            await Navigation.PushAsync(new Set_Password(bpNumber, entOTP.Text.ToString()));
+                            await Navigation.PushAsync(new Set_Password(bpNumber, entOTP.Text));
                         }
                         else if (response.status.Equals("01"))
                         {

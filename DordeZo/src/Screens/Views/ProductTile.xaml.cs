@@ -140,7 +140,7 @@ namespace DordeZo.Screens.Views
 						}
 						catch (Exception ex)
 						{
-							entQty.Text = 0.ToString();
+							entQty.Text = "0";
 						}
 					})
 			});
@@ -158,7 +158,7 @@ namespace DordeZo.Screens.Views
 						}
 						catch (Exception ex)
 						{
-							entQty.Text = 1.ToString();
+							entQty.Text = "1";
 						}
 					})
 			});
