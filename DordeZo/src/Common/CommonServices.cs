@@ -56,29 +56,29 @@ namespace DordeZo.Common
 		/// such as 403 or a 3xx, falls to the unknown code. An empty 2xx body makes
 		/// DeserializeObject return null, and a body that is not valid JSON throws.
 		/// </summary>
-		public async System.Threading.Tasks.Task<DAO_REQ_BP_Check> ProcessBPCheck(string url, string requestcontent){
+		public async System.Threading.Tasks.Task<DAO_RES_BP_Check> ProcessBPCheck(string url, string requestcontent){
 			var response  = await getGetResult (url, requestcontent);
 			// IsSuccessStatusCode covers 200 through 299, so 204 with no body also takes this
 			// branch.
 			if (response.IsSuccessStatusCode) {
 				var content = await response.Content.ReadAsStringAsync ();
-				return JsonConvert.DeserializeObject <DAO_REQ_BP_Check>(content);
+				return JsonConvert.DeserializeObject <DAO_RES_BP_Check>(content);
 			}else if(response.StatusCode == HttpStatusCode.NotFound){
-				return new DAO_REQ_BP_Check{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
+				return new DAO_RES_BP_Check{status = CommonData.codeurlNotFound, message = CommonData.urlNotFound};
 			}else if(response.StatusCode == HttpStatusCode.InternalServerError){
-				return new DAO_REQ_BP_Check{status = CommonData.codeinternalServerError, message = CommonData.internalServerError};
+				return new DAO_RES_BP_Check{status = CommonData.codeinternalServerError, message = CommonData.internalServerError};
 			}else if(response.StatusCode == HttpStatusCode.BadRequest){
-				return new DAO_REQ_BP_Check{status = CommonData.codebadRequest, message = CommonData.badRequest};
+				return new DAO_RES_BP_Check{status = CommonData.codebadRequest, message = CommonData.badRequest};
 			}else if(response.StatusCode == HttpStatusCode.RequestTimeout){
-				return new DAO_REQ_BP_Check{status = CommonData.coderequestTimeout, message = CommonData.requestTimeout};
+				return new DAO_RES_BP_Check{status = CommonData.coderequestTimeout, message = CommonData.requestTimeout};
 			}else if(response.StatusCode == HttpStatusCode.ServiceUnavailable){
-				return new DAO_REQ_BP_Check{status = CommonData.codeserviceUnavailable, message = CommonData.serviceUnavailable};
+				return new DAO_RES_BP_Check{status = CommonData.codeserviceUnavailable, message = CommonData.serviceUnavailable};
 			}else if(response.StatusCode == HttpStatusCode.Unauthorized){
-				return new DAO_REQ_BP_Check{status = CommonData.codeunauthorized, message = CommonData.unauthorized};
+				return new DAO_RES_BP_Check{status = CommonData.codeunauthorized, message = CommonData.unauthorized};
 			}else{
 				// Catch-all for every status not tested above; the order of the tests does not
 				// matter because each status matches only one branch.
-				return new DAO_REQ_BP_Check{status = CommonData.codeunknown, message = CommonData.unknown};
+				return new DAO_RES_BP_Check{status = CommonData.codeunknown, message = CommonData.unknown};
 			}
 		}
 

@@ -12,8 +12,8 @@ namespace DordeZo.DAO
 
     public class DAO_REQ_RaiseDPUTransaction
     {
-        public List<ITITEMFROMYCOMMSetDAO_REQ_RaiseDPUTransaction> ProdVolSet { get; set; }
-        public List<ITITEMFROMYCOMMSetDAO_REQ_RaiseDPUTransaction> RETURNSet { get; set; }
+        public List<ProdVolSetDAO_REQ_RaiseDPUTransaction> ProdVolSet { get; set; }
+        public List<ProdVolSetDAO_REQ_RaiseDPUTransaction> RETURNSet { get; set; }
         public string Id { get; set; }
         public string bpNumber { get; set; }
         public string salt { get; set; }

@@ -1,9 +1,9 @@
 namespace DordeZo.DAO
 {
     /// <summary>
-    /// Reply to a BP check; the class name differs from its file name, so search by class name.
+    /// Reply to a BP check.
     /// </summary>
-    public class DAO_REQ_BP_Check
+    public class DAO_RES_BP_Check
     {
         public string status { get; set; }
         public string message { get; set; }

@@ -9,10 +9,10 @@ namespace DordeZo.DAO
     {
         public string status { get; set; }
         public string message { get; set; }
-        public List<ResultDAO_REQ_TokenBarcodeSummary> data { get; set; }
+        public List<ResultDAO_RES_TokenBarcodeSummary> data { get; set; }
     }
 
-    public class ResultDAO_REQ_TokenBarcodeSummary
+    public class ResultDAO_RES_TokenBarcodeSummary
     {
         public string BARCODE_CONTRACTOR_POINTS_TM { get; set; }
         public string BARCODE_CONTRACTOR_POINTS_LM { get; set; }

@@ -438,7 +438,7 @@ namespace DordeZo.Screens
                 actLoadIndicator.IsRunning = true;
                 actLoadIndicator.IsVisible = true;
 
-                var content = JsonConvert.SerializeObject(new DA0_Req_Products()
+                var content = JsonConvert.SerializeObject(new DAO_REQ_Products()
                 {
                     bpNumber = Helpers.Settings.BP,
                     password = Helpers.Settings.Password,

@@ -190,7 +190,7 @@ namespace DordeZo.Screens
                             DAO_REQ_RaiseDPUTransactionPostData rasideDPUPost = new DAO_REQ_RaiseDPUTransactionPostData();
                             rasideDPUPost.d = new DAO_REQ_RaiseDPUTransaction();
 
-                            List<ITITEMFROMYCOMMSetDAO_REQ_RaiseDPUTransaction> listRaiseDPU = new List<ITITEMFROMYCOMMSetDAO_REQ_RaiseDPUTransaction>();
+                            List<ProdVolSetDAO_REQ_RaiseDPUTransaction> listRaiseDPU = new List<ProdVolSetDAO_REQ_RaiseDPUTransaction>();
                             // This second pass reads the entries again. The first pass already
                             // rejected non-numeric text, so the empty catch here only skips a row.
                             for (int i = 0; i < stll.Children.Count; i++)
@@ -224,7 +224,7 @@ namespace DordeZo.Screens
                                     //Submit only positive values
                                     if(val > 0)
                                     {
-                                        ITITEMFROMYCOMMSetDAO_REQ_RaiseDPUTransaction singleRecord = new ITITEMFROMYCOMMSetDAO_REQ_RaiseDPUTransaction();
+                                        ProdVolSetDAO_REQ_RaiseDPUTransaction singleRecord = new ProdVolSetDAO_REQ_RaiseDPUTransaction();
                                         singleRecord.Source = "CONTRACTOR_APP";
                                         singleRecord.Dealer = dealer;
                                         singleRecord.Volume = val.ToString();
@@ -247,7 +247,7 @@ namespace DordeZo.Screens
                                 Console.WriteLine(item);
                             }
 
-                            List<ITITEMFROMYCOMMSetDAO_REQ_RaiseDPUTransaction> RETURNSet = new List<ITITEMFROMYCOMMSetDAO_REQ_RaiseDPUTransaction>();
+                            List<ProdVolSetDAO_REQ_RaiseDPUTransaction> RETURNSet = new List<ProdVolSetDAO_REQ_RaiseDPUTransaction>();
 
                             rasideDPUPost.d.ProdVolSet = listRaiseDPU;
                             rasideDPUPost.d.RETURNSet = RETURNSet;

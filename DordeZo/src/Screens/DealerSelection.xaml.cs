@@ -475,7 +475,7 @@ namespace DordeZo.Screens
                 {
                     actLoadingIndicator.IsRunning = true;
                     actLoadingIndicator.IsVisible = true;
-                    var payload = new DA0_Req_Products
+                    var payload = new DAO_REQ_Products
                     {
                         bpNumber = Helpers.Settings.BP,
                         password = Helpers.Settings.Password,
@@ -563,7 +563,7 @@ namespace DordeZo.Screens
                 {
                     actLoadingIndicator.IsRunning = true;
                     actLoadingIndicator.IsVisible = true;
-                    var payload = new DA0_Req_Products
+                    var payload = new DAO_REQ_Products
                     {
                         bpNumber = Helpers.Settings.BP,
                         password = Helpers.Settings.Password,

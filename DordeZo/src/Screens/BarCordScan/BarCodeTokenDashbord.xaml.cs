@@ -14,7 +14,7 @@ namespace DordeZo.Screens.BarCordScan
     {
         DAO_RES_TokenBarcodeSummary response;
         private CommonServices csr;
-        ObservableCollection<ResultDAO_REQ_TokenBarcodeSummary> barCodesTokenSummary = new ObservableCollection<ResultDAO_REQ_TokenBarcodeSummary>();
+        ObservableCollection<ResultDAO_RES_TokenBarcodeSummary> barCodesTokenSummary = new ObservableCollection<ResultDAO_RES_TokenBarcodeSummary>();
         public BarCodeTokenDashbord()
         {
             InitializeComponent();

@@ -67,34 +67,34 @@ namespace DordeZo.Screens.Login
                         // The ID is upper-cased once here and again when navigating, so Login and
                         // Validate_OTP receive the same form the server was asked about.
                         string url = CommonData.apigeeBaseUri + "BPCheck?" + "IP_CONTRACTOR=" + dao_req.IP_CONTRACTOR;
-                        DAO_REQ_BP_Check dAO_REQ_BP = await csr.ProcessBPCheck(url, jsonRequest);
+                        DAO_RES_BP_Check response = await csr.ProcessBPCheck(url, jsonRequest);
                         // These status codes carry no usable data object, so the check must run
                         // before any access to data.code, which would otherwise throw and land in
                         // the catch block.
-                        if (dAO_REQ_BP.status.Equals("404") || dAO_REQ_BP.status.Equals("500") || dAO_REQ_BP.status.Equals("400") || dAO_REQ_BP.status.Equals("408") || dAO_REQ_BP.status.Equals("503") || dAO_REQ_BP.status.Equals("401") || dAO_REQ_BP.status.Equals("999"))
+                        if (response.status.Equals("404") || response.status.Equals("500") || response.status.Equals("400") || response.status.Equals("408") || response.status.Equals("503") || response.status.Equals("401") || response.status.Equals("999"))
                         {
-                            await DisplayAlert(CommonData.failed, dAO_REQ_BP.message, "Ok");
+                            await DisplayAlert(CommonData.failed, response.message, "Ok");
                             // Returning here still runs the finally block, so the button and
                             // spinner are restored on every path.
                             return;
                         }
-                        else if (dAO_REQ_BP.data.code.Equals("1"))
+                        else if (response.data.code.Equals("1"))
                         {
-                            await DisplayAlert(CommonData.success, dAO_REQ_BP.data.message, "Ok");
+                            await DisplayAlert(CommonData.success, response.data.message, "Ok");
                         }
-                        else if (dAO_REQ_BP.data.code.Equals("2"))
+                        else if (response.data.code.Equals("2"))
                         {
                             await Navigation.PushAsync(new Login(entBPNumber.Text.ToUpper()));
                         }
-                        else if (dAO_REQ_BP.data.code.Equals("3"))
+                        else if (response.data.code.Equals("3"))
                         {
                             await Navigation.PushAsync(new Validate_OTP(entBPNumber.Text.ToUpper()));
                         }
-                        else if (dAO_REQ_BP.data.code.Equals("4"))
+                        else if (response.data.code.Equals("4"))
                         {
-                            await DisplayAlert(CommonData.success, dAO_REQ_BP.data.message, "Ok");
+                            await DisplayAlert(CommonData.success, response.data.message, "Ok");
                         }
-                        else if (dAO_REQ_BP.data.code.Equals("01"))
+                        else if (response.data.code.Equals("01"))
                         {
                             await DisplayAlert(CommonData.failed, "Not a Progroti club contractor", "Ok");
                         }

@@ -1,6 +1,6 @@
 namespace DordeZo.DAO
 {
-    public class DA0_Req_Products
+    public class DAO_REQ_Products
     {
         public string bpNumber { get; set; }
         public string salt { get; set; }

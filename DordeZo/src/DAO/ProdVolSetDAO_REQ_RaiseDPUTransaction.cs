@@ -1,6 +1,6 @@
 namespace DordeZo.DAO
 {
-    public class ITITEMFROMYCOMMSetDAO_REQ_RaiseDPUTransaction
+    public class ProdVolSetDAO_REQ_RaiseDPUTransaction
     {
         public string Source { get; set; }
         public string Dealer { get; set; }
