@@ -11,7 +11,7 @@ namespace DordeZo.Droid
 {
     public class FAService : Interface.IFAService
     {
-        private static FirebaseAnalytics thisRef;
+        private static FirebaseAnalytics firebaseAnalytics;
         private static MainActivity globalContext;
         
         public FAService()
@@ -25,10 +25,10 @@ namespace DordeZo.Droid
         /// </summary>
         public static FirebaseAnalytics GetGASInstance( MainActivity AppContext = null )
         {
-            if (thisRef == null)
-                thisRef = FirebaseAnalytics.GetInstance(AppContext.ApplicationContext);
+            if (firebaseAnalytics == null)
+                firebaseAnalytics = FirebaseAnalytics.GetInstance(AppContext.ApplicationContext);
             globalContext = AppContext;
-            return thisRef;
+            return firebaseAnalytics;
         }
 
         public void Track_App_Event(string GAEventCategory, string EventToTrack, string clientId )
@@ -36,20 +36,20 @@ namespace DordeZo.Droid
             Bundle bundle = new Bundle();
             // Needs GetGASInstance to have run first; both static fields are null until then and
             // this throws.
-            thisRef.SetCurrentScreen(globalContext, globalContext.Class.Name, GAEventCategory);  
+            firebaseAnalytics.SetCurrentScreen(globalContext, globalContext.Class.Name, GAEventCategory);  
             bundle.PutString( "item_category", "Activity");
             bundle.PutString(FirebaseAnalytics.Param.ItemName, EventToTrack);
             // Actions and screens share one event type and differ only by the "item_category"
             // value.
-            thisRef.LogEvent(FirebaseAnalytics.Event.ViewItem, bundle);
+            firebaseAnalytics.LogEvent(FirebaseAnalytics.Event.ViewItem, bundle);
           }
         public void Track_App_Page(string PageNameToTrack, string clientId)
         {
             Bundle bundle = new Bundle();
-            thisRef.SetCurrentScreen(globalContext, globalContext.Class.Name, PageNameToTrack); 
+            firebaseAnalytics.SetCurrentScreen(globalContext, globalContext.Class.Name, PageNameToTrack); 
             bundle.PutString("item_category", "Screen");
             bundle.PutString(FirebaseAnalytics.Param.ItemName, PageNameToTrack);
-            thisRef.LogEvent(FirebaseAnalytics.Event.ViewItem, bundle);
+            firebaseAnalytics.LogEvent(FirebaseAnalytics.Event.ViewItem, bundle);
          }
         /// <summary>
         /// Only the exception is reported; the fatal flag and client id are not sent.

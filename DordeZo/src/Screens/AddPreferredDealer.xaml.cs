@@ -20,7 +20,7 @@ namespace DordeZo.Screens
         Common.CommonServices csr;
         DAO_RES_PreferredDealer response1;
         DAO_RES_VolumeAvailable response2;
-        DAO_RES_SearchDealer responsez;
+        DAO_RES_SearchDealer searchDealerResponse;
         DAO_RES_PreferredDealer addpreferredResponse;
         string dealer_code;
         string dealer_name;
@@ -187,25 +187,25 @@ namespace DordeZo.Screens
                         // A non-null status is assumed here and on every response below; a missing
                         // status throws and lands in the catch, which logs the exception without
                         // showing an alert.
-                        responsez = await csr.SearchDealer(uri, content);
+                        searchDealerResponse = await csr.SearchDealer(uri, content);
 
                         // This transport or server failure list is repeated for every call on this
                         // page, so a new error code has to be added in all four places.
-                        if (responsez.status.Equals("404") || responsez.status.Equals("500") || responsez.status.Equals("400") || responsez.status.Equals("408") || responsez.status.Equals("503") || responsez.status.Equals("401") || responsez.status.Equals("999"))
+                        if (searchDealerResponse.status.Equals("404") || searchDealerResponse.status.Equals("500") || searchDealerResponse.status.Equals("400") || searchDealerResponse.status.Equals("408") || searchDealerResponse.status.Equals("503") || searchDealerResponse.status.Equals("401") || searchDealerResponse.status.Equals("999"))
                         {
-                            await DisplayAlert(Common.CommonData.failed, responsez.message, "Ok");
+                            await DisplayAlert(Common.CommonData.failed, searchDealerResponse.message, "Ok");
                         }
-                        else if (responsez.status.Equals("200"))
+                        else if (searchDealerResponse.status.Equals("200"))
                         {
                             // A 200 with an empty data list means the code exists but is not a
                             // club dealer, and the page is closed instead of staying open for
                             // another try.
-                            if (responsez.data.Count > 0)
+                            if (searchDealerResponse.data.Count > 0)
                             {
-                                await DisplayAlert(Common.CommonData.success, "Dealer Code : " + responsez.data[0].PARTNER + Environment.NewLine + "Dealer Name : " + responsez.data[0].MC_NAME1, "Ok");
+                                await DisplayAlert(Common.CommonData.success, "Dealer Code : " + searchDealerResponse.data[0].PARTNER + Environment.NewLine + "Dealer Name : " + searchDealerResponse.data[0].MC_NAME1, "Ok");
                                 
-                                dealer_code = responsez.data[0].PARTNER;
-                                dealer_name = responsez.data[0].MC_NAME1;
+                                dealer_code = searchDealerResponse.data[0].PARTNER;
+                                dealer_name = searchDealerResponse.data[0].MC_NAME1;
 
                                 validDealer = true;
                             }
@@ -305,19 +305,19 @@ namespace DordeZo.Screens
 
                 // Zaction ADD with the user's BP as Zzcno links the dealer found by the search to
                 // this contractor; Zresult is sent empty.
-                DAO_REQ_AddPreferredDealer dat = new DAO_REQ_AddPreferredDealer();
-                dat.d = new DAO_REQ_AddPreferredDealer.Data();
-                dat.d.Zaction = "ADD";
-                dat.d.Zzcno = Helpers.Settings.BP;
-                dat.d.Zdealerid = dealer_code;
-                dat.d.Zresult = "";
-                dat.d.bpNumber = Helpers.Settings.BP;
-                dat.d.password = Helpers.Settings.Password;
-                dat.d.salt = Common.CommonData.salt;
+                DAO_REQ_AddPreferredDealer payload = new DAO_REQ_AddPreferredDealer();
+                payload.d = new DAO_REQ_AddPreferredDealer.Data();
+                payload.d.Zaction = "ADD";
+                payload.d.Zzcno = Helpers.Settings.BP;
+                payload.d.Zdealerid = dealer_code;
+                payload.d.Zresult = "";
+                payload.d.bpNumber = Helpers.Settings.BP;
+                payload.d.password = Helpers.Settings.Password;
+                payload.d.salt = Common.CommonData.salt;
 
                 System.Diagnostics.Debug.WriteLine("Paramerter Creation");
 
-                var content = JsonConvert.SerializeObject(dat);
+                var content = JsonConvert.SerializeObject(payload);
 
                 addpreferredResponse = await csr.postPreferredDealer(Common.CommonData.apigeeBaseUri + "PreferredDealer", content);
                 if (addpreferredResponse.status.Equals("404") || addpreferredResponse.status.Equals("500") || addpreferredResponse.status.Equals("400") || addpreferredResponse.status.Equals("408") || addpreferredResponse.status.Equals("503") || addpreferredResponse.status.Equals("401") || addpreferredResponse.status.Equals("999"))
@@ -326,9 +326,9 @@ namespace DordeZo.Screens
                 }
                 else if (addpreferredResponse.status.Equals("200"))
                 {
-                    // GetSelfClaimList is only reached after the user dismisses this alert.
+                    // GetProductListApiCall is only reached after the user dismisses this alert.
                     await DisplayAlert(Common.CommonData.success,"সফলভাবে ডিলার যোগ করা হয়েছে!", "নির্বাচন");
-                    await GetSelfClaimList();
+                    await GetProductListApiCall();
                 }
                 else if (addpreferredResponse.status.Equals("01"))
                 {
@@ -362,7 +362,7 @@ namespace DordeZo.Screens
         }
 
         //Volume checks*********************
-        public async Task GetSelfClaimList()
+        public async Task GetProductListApiCall()
         {
             if (!CrossConnectivity.Current.IsConnected)
             {
@@ -447,16 +447,16 @@ namespace DordeZo.Screens
                 // The dealer code from the search response is appended to the URL unencoded, just
                 // as the raw entry text is in the search URL.
                 var uri = Common.CommonData.apigeeBaseUri + "ProductVolumeByDealer?DealerBp=" + dealer_code;
-                DAO_RES_ProductVolumeByDealer responseC = await csr.GetProductVolumeByDealerAPI(uri, content);
+                DAO_RES_ProductVolumeByDealer productVolume = await csr.GetProductVolumeByDealerAPI(uri, content);
 
-                if (responseC.status.Equals("404") || responseC.status.Equals("500") || responseC.status.Equals("400") || responseC.status.Equals("408") || responseC.status.Equals("503") || responseC.status.Equals("401") || responseC.status.Equals("999"))
+                if (productVolume.status.Equals("404") || productVolume.status.Equals("500") || productVolume.status.Equals("400") || productVolume.status.Equals("408") || productVolume.status.Equals("503") || productVolume.status.Equals("401") || productVolume.status.Equals("999"))
                 {
-                    await DisplayAlert(Common.CommonData.failed, responseC.message, "Ok");
+                    await DisplayAlert(Common.CommonData.failed, productVolume.message, "Ok");
                 }
-                else if (responseC.status.Equals("200"))
+                else if (productVolume.status.Equals("200"))
                 {
                     // The push is not awaited, so an exception from navigation is not caught here.
-                    Navigation.PushAsync(new Cart(dealer_code, dealername, response2, responseC));
+                    Navigation.PushAsync(new Cart(dealer_code, dealername, response2, productVolume));
                 }
 
             }

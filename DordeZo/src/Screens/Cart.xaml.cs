@@ -17,7 +17,7 @@ namespace DordeZo.Screens
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Cart : ContentPage
     {
-        DAO_RES_VolumeAvailable dvlr;
+        DAO_RES_VolumeAvailable products;
         string dealer_code, dealer_name;
         CommonServices csr;
         bool pageIsVisible;
@@ -36,17 +36,17 @@ namespace DordeZo.Screens
         }
 
         /// <summary>
-        /// dvlr supplies the tiles that are shown. productVolume supplies the per-product limits
+        /// products supplies the tiles that are shown. productVolume supplies the per-product limits
         /// and dealer codes, matched to the tiles by product text.
         /// </summary>
-        public Cart(string dealer_code, string dealer_name, DAO_RES_VolumeAvailable dvlr, DAO_RES_ProductVolumeByDealer productVolume)
+        public Cart(string dealer_code, string dealer_name, DAO_RES_VolumeAvailable products, DAO_RES_ProductVolumeByDealer productVolume)
         {
             InitializeComponent();            
             csr = new CommonServices();
             Title = CommonData.screenCart;
             this.dealer_code = dealer_code;
             this.dealer_name = dealer_name;
-            this.dvlr = dvlr;
+            this.products = products;
             this.responseProductVolume = productVolume;
             stll.Padding = 20;
             setUI();            
@@ -85,7 +85,7 @@ namespace DordeZo.Screens
            
             // Each tile starts with a quantity of "0". Submit later reads the tiles back by
             // position, so only ProductTile children may be added to stll.
-            foreach(DatumDAO_RES_VolumeAvailable item in dvlr.data)
+            foreach(DatumDAO_RES_VolumeAvailable item in products.data)
             {                
                 stll.Children.Add(new ProductTile(item.ZZAPG,"0",item.ZZAPG));       
 
@@ -129,10 +129,10 @@ namespace DordeZo.Screens
                             // If no entry's Prod equals the label text, the available volume stays
                             // "0", so any positive quantity for that product is reported as
                             // exceeding.
-                            int dataCount = responseProductVolume.data.FindIndex(x => x.Prod == lblDesc.Text);
-                            if (dataCount > -1)
+                            int productIndex = responseProductVolume.data.FindIndex(x => x.Prod == lblDesc.Text);
+                            if (productIndex > -1)
                             {
-                                ProductVolumeDealerList t = responseProductVolume.data[dataCount];
+                                ProductVolumeDealerList t = responseProductVolume.data[productIndex];
                                 availableVolume = t.Salevol;
                                 Console.WriteLine(t.Salevol);
                             }
@@ -200,10 +200,10 @@ namespace DordeZo.Screens
                                 Entry entQty = (Entry)r.Children[4];
 
                                 string dealer = "";
-                                int dataCount = responseProductVolume.data.FindIndex(x => x.Prod == lblDesc.Text);
-                                if (dataCount > -1)
+                                int productIndex = responseProductVolume.data.FindIndex(x => x.Prod == lblDesc.Text);
+                                if (productIndex > -1)
                                 {
-                                    ProductVolumeDealerList t = responseProductVolume.data[dataCount];
+                                    ProductVolumeDealerList t = responseProductVolume.data[productIndex];
                                     dealer = t.Dealer;
                                     Console.WriteLine(t.Salevol);
                                 }

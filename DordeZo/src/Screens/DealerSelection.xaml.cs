@@ -576,24 +576,24 @@ namespace DordeZo.Screens
                     // unchanged.
                     var productvolbydealerapiurl = CommonData.apigeeBaseUri + "ProductVolumeByDealer?DealerBp="+dealer_code;
 
-                    DAO_RES_ProductVolumeByDealer response11 = await csr.GetProductVolumeByDealerAPI(productvolbydealerapiurl, jsonString);
+                    DAO_RES_ProductVolumeByDealer productVolume = await csr.GetProductVolumeByDealerAPI(productvolbydealerapiurl, jsonString);
 
 
-                    if (response11.status.Equals("404") ||
-                     response11.status.Equals("500") ||
-                     response11.status.Equals("400") ||
-                     response11.status.Equals("408") ||
-                     response11.status.Equals("503") ||
-                     response11.status.Equals("401") ||
-                     response11.status.Equals("999"))
+                    if (productVolume.status.Equals("404") ||
+                     productVolume.status.Equals("500") ||
+                     productVolume.status.Equals("400") ||
+                     productVolume.status.Equals("408") ||
+                     productVolume.status.Equals("503") ||
+                     productVolume.status.Equals("401") ||
+                     productVolume.status.Equals("999"))
                     {
-                        await DisplayAlert(CommonData.failed, response11.message, "Ok");
+                        await DisplayAlert(CommonData.failed, productVolume.message, "Ok");
                     }
-                    else if (response11.status.Equals("200"))
+                    else if (productVolume.status.Equals("200"))
                     {
                         // The cart opens only on status 200. Every other status not listed above
                         // leaves the page as it is, with no message.
-                        Navigation.PushAsync(new Cart(dealer_code, dealername,response2,response11));
+                        Navigation.PushAsync(new Cart(dealer_code, dealername,response2,productVolume));
                     }
 
                 }

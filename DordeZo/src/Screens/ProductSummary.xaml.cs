@@ -114,11 +114,11 @@ namespace DordeZo.Screens
                                                                                       password = Helpers.Settings.Password
                                                                                   });
 
-                string _tertiaryUrl = CommonData.apigeeBaseUri+"VT_Summary?IP_CONTRACTOR="+Helpers.Settings.BP;
+                string url = CommonData.apigeeBaseUri+"VT_Summary?IP_CONTRACTOR="+Helpers.Settings.BP;
                 // The result is kept in the field so it stays set after the method returns. Every
                 // branch below reads response.status, so a null response or status throws and ends
                 // up in the catch block.
-                response = await csr.GetProductSummaryDetails(_tertiaryUrl, requestJsonVolumeTransaction);
+                response = await csr.GetProductSummaryDetails(url, requestJsonVolumeTransaction);
                 #endregion
 
                 // These status codes are treated as service or transport failures. The server

@@ -78,28 +78,28 @@ namespace DordeZo.Screens
                         // The contractor number goes both in the query string and in the JSON
                         // body.
                         string url = CommonData.apigeeBaseUri + "GetProfile?IP_CONTRACTOR=" + Settings.BP;
-                        var v = await csr.GetProfileDetails(url, jsonString);
+                        var profile = await csr.GetProfileDetails(url, jsonString);
                         // Each status listed here shows the server message; any status that is
                         // neither in this list nor 200 gets the generic unknown error instead.
-                        if (v.status.Equals("404") || v.status.Equals("500") || v.status.Equals("400") || v.status.Equals("408") || v.status.Equals("503") || v.status.Equals("401") || v.status.Equals("999"))
+                        if (profile.status.Equals("404") || profile.status.Equals("500") || profile.status.Equals("400") || profile.status.Equals("408") || profile.status.Equals("503") || profile.status.Equals("401") || profile.status.Equals("999"))
                         {
-                            await DisplayAlert(CommonData.failed, v.message, "Ok");
+                            await DisplayAlert(CommonData.failed, profile.message, "Ok");
                         }
-                        else if (v.status.Equals("200"))
+                        else if (profile.status.Equals("200"))
                         {
                             // A 200 with no data leaves the labels as they were and shows no
                             // alert.
-                            if (v.data != null)
+                            if (profile.data != null)
                             {
-                                lblBPNo.Text = v.data.bpNumber;
-                                lblMobNo.Text = v.data.mobileNumber;
+                                lblBPNo.Text = profile.data.bpNumber;
+                                lblMobNo.Text = profile.data.mobileNumber;
                                 lblLoyalty.Text = "Progoti club";
-                                lblDealerCode.Text = v.data.dealerCode;
-                                lblDealerLink.Text = v.data.dealerName;
-                                lblTierStatus.Text = v.data.tier;
-                                lblRolesAssigned.Text = v.data.roleDesc;
+                                lblDealerCode.Text = profile.data.dealerCode;
+                                lblDealerLink.Text = profile.data.dealerName;
+                                lblTierStatus.Text = profile.data.tier;
+                                lblRolesAssigned.Text = profile.data.roleDesc;
                                 // Stores the mobile number only after a successful load with data.
-                                Settings.mobileNum = v.data.mobileNumber;
+                                Settings.mobileNum = profile.data.mobileNumber;
                             }
                         }
                         else

@@ -89,19 +89,18 @@ namespace DordeZo.Screens.BarCordScan
             }
         }
 
-        public static DateTime UnixTimestampToDateTime(string unixTime)
+        public static DateTime TimeOfDayToDateTime(string timeOfDay)
         {
-            // Despite its name, this parses a six-digit "HHmmss" string, not a Unix timestamp. For
-            // example, "143005" becomes today's date at 14:30:05. Any other shape throws
-            // FormatException.
-            return DateTime.ParseExact(unixTime, "HHmmss", CultureInfo.InvariantCulture);
+            // Parses a six-digit "HHmmss" string: for example, "143005" becomes today's date at
+            // 14:30:05. Any other shape throws FormatException.
+            return DateTime.ParseExact(timeOfDay, "HHmmss", CultureInfo.InvariantCulture);
         }
 
         private async void GetTranscationHistoryAPICAll(Boolean isSuccessfull, string startDate, string endDate)
         {
             try
             {
-                String jsonString, signsceUrl;
+                String jsonString, scanHistoryUrl;
                 DAO_RES_SuccessfullTransactionHistory jsonResult;
 
                 if (isSuccessfull == true)
@@ -116,8 +115,8 @@ namespace DordeZo.Screens.BarCordScan
                     };
 
                     jsonString = JsonConvert.SerializeObject(data);
-                    signsceUrl = CommonData.apigeeBaseUri + "SuccessfulBarcodeScans?IP_CONTRACTOR=" + Settings.BP + "&start=" + startDate + "&end=" + endDate;
-                    jsonResult = await csr.scanHistorySuccessfull(signsceUrl, jsonString);
+                    scanHistoryUrl = CommonData.apigeeBaseUri + "SuccessfulBarcodeScans?IP_CONTRACTOR=" + Settings.BP + "&start=" + startDate + "&end=" + endDate;
+                    jsonResult = await csr.scanHistorySuccessfull(scanHistoryUrl, jsonString);
                     // The listed codes and any other status that is not 200 both show the server's
                     // message. Only "200" touches the list.
                     if (jsonResult.status.Equals("404") || jsonResult.status.Equals("500") || jsonResult.status.Equals("400") || jsonResult.status.Equals("408") || jsonResult.status.Equals("503") || jsonResult.status.Equals("401") || jsonResult.status.Equals("999"))
@@ -151,7 +150,7 @@ namespace DordeZo.Screens.BarCordScan
                                 // part is shown. The "hh:mm tt" format is 12-hour, so "143005"
                                 // shows as 02:30 PM, with the AM/PM text taken from the current
                                 // culture.
-                                DateTimeOffset time = UnixTimestampToDateTime(result.TIME);
+                                DateTimeOffset time = TimeOfDayToDateTime(result.TIME);
                                 result.TIME = time.ToString("hh:mm tt");
                             }
                             catch
@@ -189,10 +188,10 @@ namespace DordeZo.Screens.BarCordScan
                     };
 
                     jsonString = JsonConvert.SerializeObject(data);
-                    signsceUrl = CommonData.apigeeBaseUri + "UnSuccessfulBarcodeScans?IP_CONTRACTOR=" + Settings.BP + "&start=" + startDate + "&end=" + endDate;
+                    scanHistoryUrl = CommonData.apigeeBaseUri + "UnSuccessfulBarcodeScans?IP_CONTRACTOR=" + Settings.BP + "&start=" + startDate + "&end=" + endDate;
                     // The unsuccessful branch reuses the same service call and result type. Only
                     // the URL path differs.
-                    jsonResult = await csr.scanHistorySuccessfull(signsceUrl, jsonString);
+                    jsonResult = await csr.scanHistorySuccessfull(scanHistoryUrl, jsonString);
                     if (jsonResult.status.Equals("404") || jsonResult.status.Equals("500") || jsonResult.status.Equals("400") || jsonResult.status.Equals("408") || jsonResult.status.Equals("503") || jsonResult.status.Equals("401") || jsonResult.status.Equals("999"))
                     {
                         await DisplayAlert(CommonData.failed, jsonResult.message, "Ok");
@@ -217,7 +216,7 @@ namespace DordeZo.Screens.BarCordScan
                             }
                             try
                             {
-                                DateTimeOffset time = UnixTimestampToDateTime(result.TIME);
+                                DateTimeOffset time = TimeOfDayToDateTime(result.TIME);
                                 result.TIME = time.ToString("hh:mm tt");
                             }
                             catch

@@ -55,14 +55,14 @@ namespace DordeZo.Screens.Login
                         await DisplayAlert("Error", "Entered new passwords must match.", "Ok");
                         return;
                     }
-                    DAO_REQ_ChangePassword getpoints = new DAO_REQ_ChangePassword();
-                    getpoints.bpNumber = Settings.BP;
-                    getpoints.salt = CommonData.salt;
-                    getpoints.password = Settings.Password;
-                    getpoints.newPassword = CommonMethods.ConvertMD5(entReNewPass.Text);
-                    getpoints.version = CommonData.app_version;
-                    getpoints.source = "CONTRACTOR_APP";
-                    string jsonData = JsonConvert.SerializeObject(getpoints);
+                    DAO_REQ_ChangePassword changePassword = new DAO_REQ_ChangePassword();
+                    changePassword.bpNumber = Settings.BP;
+                    changePassword.salt = CommonData.salt;
+                    changePassword.password = Settings.Password;
+                    changePassword.newPassword = CommonMethods.ConvertMD5(entReNewPass.Text);
+                    changePassword.version = CommonData.app_version;
+                    changePassword.source = "CONTRACTOR_APP";
+                    string jsonData = JsonConvert.SerializeObject(changePassword);
                     string url = CommonData.apigeeBaseUri + "ChangePassword?IP_CONTRACTOR=" + Settings.BP;
                     response = JsonConvert.DeserializeObject<DAO_RES_ChangePassword>(await csr.ChangePassword(url, jsonData));
                     if (response.status.Equals("404") ||
@@ -78,7 +78,7 @@ namespace DordeZo.Screens.Login
                     }
                     else if (response.status.Equals("200"))
                     {
-                        Settings.Password = CommonMethods.ConvertMD5(CommonData.salt + getpoints.newPassword);
+                        Settings.Password = CommonMethods.ConvertMD5(CommonData.salt + changePassword.newPassword);
                         await DisplayAlert(CommonData.success, response.message, "Ok");
                         Navigation.PopAsync();
                     }
