@@ -191,7 +191,7 @@ namespace DordeZo.Screens
 
                         // This transport or server failure list is repeated for every call on this
                         // page, so a new error code has to be added in all four places.
-                        if (searchDealerResponse.status.Equals("404") || searchDealerResponse.status.Equals("500") || searchDealerResponse.status.Equals("400") || searchDealerResponse.status.Equals("408") || searchDealerResponse.status.Equals("503") || searchDealerResponse.status.Equals("401") || searchDealerResponse.status.Equals("999"))
+                        if (searchDealerResponse.status.Equals(Common.CommonData.codeurlNotFound) || searchDealerResponse.status.Equals(Common.CommonData.codeinternalServerError) || searchDealerResponse.status.Equals(Common.CommonData.codebadRequest) || searchDealerResponse.status.Equals(Common.CommonData.coderequestTimeout) || searchDealerResponse.status.Equals(Common.CommonData.codeserviceUnavailable) || searchDealerResponse.status.Equals(Common.CommonData.codeunauthorized) || searchDealerResponse.status.Equals(Common.CommonData.codeunknown))
                         {
                             await DisplayAlert(Common.CommonData.failed, searchDealerResponse.message, "Ok");
                         }
@@ -320,7 +320,7 @@ namespace DordeZo.Screens
                 var content = JsonConvert.SerializeObject(payload);
 
                 addpreferredResponse = await csr.postPreferredDealer(Common.CommonData.apigeeBaseUri + "PreferredDealer", content);
-                if (addpreferredResponse.status.Equals("404") || addpreferredResponse.status.Equals("500") || addpreferredResponse.status.Equals("400") || addpreferredResponse.status.Equals("408") || addpreferredResponse.status.Equals("503") || addpreferredResponse.status.Equals("401") || addpreferredResponse.status.Equals("999"))
+                if (addpreferredResponse.status.Equals(Common.CommonData.codeurlNotFound) || addpreferredResponse.status.Equals(Common.CommonData.codeinternalServerError) || addpreferredResponse.status.Equals(Common.CommonData.codebadRequest) || addpreferredResponse.status.Equals(Common.CommonData.coderequestTimeout) || addpreferredResponse.status.Equals(Common.CommonData.codeserviceUnavailable) || addpreferredResponse.status.Equals(Common.CommonData.codeunauthorized) || addpreferredResponse.status.Equals(Common.CommonData.codeunknown))
                 {
                     await DisplayAlert(Common.CommonData.failed, addpreferredResponse.message, "Ok");
                 }
@@ -382,7 +382,7 @@ namespace DordeZo.Screens
                 });
                 response2 = await csr.GetProductsAPI(Common.CommonData.apigeeBaseUri + "Products", content);
 
-                if (response2.status.Equals("404") || response2.status.Equals("500") || response2.status.Equals("400") || response2.status.Equals("408") || response2.status.Equals("503") || response2.status.Equals("401") || response2.status.Equals("999"))
+                if (response2.status.Equals(Common.CommonData.codeurlNotFound) || response2.status.Equals(Common.CommonData.codeinternalServerError) || response2.status.Equals(Common.CommonData.codebadRequest) || response2.status.Equals(Common.CommonData.coderequestTimeout) || response2.status.Equals(Common.CommonData.codeserviceUnavailable) || response2.status.Equals(Common.CommonData.codeunauthorized) || response2.status.Equals(Common.CommonData.codeunknown))
                 {
                     await DisplayAlert(Common.CommonData.failed, response2.message, "Ok");
                 }
@@ -449,7 +449,7 @@ namespace DordeZo.Screens
                 var uri = Common.CommonData.apigeeBaseUri + "ProductVolumeByDealer?DealerBp=" + dealer_code;
                 DAO_RES_ProductVolumeByDealer productVolume = await csr.GetProductVolumeByDealerAPI(uri, content);
 
-                if (productVolume.status.Equals("404") || productVolume.status.Equals("500") || productVolume.status.Equals("400") || productVolume.status.Equals("408") || productVolume.status.Equals("503") || productVolume.status.Equals("401") || productVolume.status.Equals("999"))
+                if (productVolume.status.Equals(Common.CommonData.codeurlNotFound) || productVolume.status.Equals(Common.CommonData.codeinternalServerError) || productVolume.status.Equals(Common.CommonData.codebadRequest) || productVolume.status.Equals(Common.CommonData.coderequestTimeout) || productVolume.status.Equals(Common.CommonData.codeserviceUnavailable) || productVolume.status.Equals(Common.CommonData.codeunauthorized) || productVolume.status.Equals(Common.CommonData.codeunknown))
                 {
                     await DisplayAlert(Common.CommonData.failed, productVolume.message, "Ok");
                 }

@@ -115,13 +115,13 @@ namespace DordeZo.Screens
                         // These codes are handled as failures whose text comes from the server's
                         // message. A null status throws here and ends in the catch block below,
                         // which only logs.
-                        if (response.status.Equals("404") ||
-                            response.status.Equals("500") ||
-                            response.status.Equals("400") ||
-                            response.status.Equals("408") ||
-                            response.status.Equals("503") ||
-                            response.status.Equals("401") ||
-                            response.status.Equals("999"))
+                        if (response.status.Equals(CommonData.codeurlNotFound) ||
+                            response.status.Equals(CommonData.codeinternalServerError) ||
+                            response.status.Equals(CommonData.codebadRequest) ||
+                            response.status.Equals(CommonData.coderequestTimeout) ||
+                            response.status.Equals(CommonData.codeserviceUnavailable) ||
+                            response.status.Equals(CommonData.codeunauthorized) ||
+                            response.status.Equals(CommonData.codeunknown))
                         {
                             await DisplayAlert(CommonData.failed, response.message, "Ok");
                         }
@@ -276,13 +276,13 @@ namespace DordeZo.Screens
                                             var jsonString1 = JsonConvert.SerializeObject(payload1);
                                             response1 = await csr.postPreferredDealer(CommonData.apigeeBaseUri + "PreferredDealer", jsonString1);
 
-                                            if (response1.status.Equals("404") ||
-                                        response1.status.Equals("500") ||
-                                        response1.status.Equals("400") ||
-                                        response1.status.Equals("408") ||
-                                        response1.status.Equals("503") ||
-                                        response1.status.Equals("401") ||
-                                        response1.status.Equals("999"))
+                                            if (response1.status.Equals(CommonData.codeurlNotFound) ||
+                                        response1.status.Equals(CommonData.codeinternalServerError) ||
+                                        response1.status.Equals(CommonData.codebadRequest) ||
+                                        response1.status.Equals(CommonData.coderequestTimeout) ||
+                                        response1.status.Equals(CommonData.codeserviceUnavailable) ||
+                                        response1.status.Equals(CommonData.codeunauthorized) ||
+                                        response1.status.Equals(CommonData.codeunknown))
                                             {
                                                 await DisplayAlert(CommonData.failed, response1.message, "Ok");
                                             }
@@ -489,13 +489,13 @@ namespace DordeZo.Screens
                     response2 = await csr.GetProductsAPI(CommonData.apigeeBaseUri + "Products", jsonString);
 
 
-                    if (response2.status.Equals("404") ||
-                   response2.status.Equals("500") ||
-                   response2.status.Equals("400") ||
-                   response2.status.Equals("408") ||
-                   response2.status.Equals("503") ||
-                   response2.status.Equals("401") ||
-                   response2.status.Equals("999"))
+                    if (response2.status.Equals(CommonData.codeurlNotFound) ||
+                   response2.status.Equals(CommonData.codeinternalServerError) ||
+                   response2.status.Equals(CommonData.codebadRequest) ||
+                   response2.status.Equals(CommonData.coderequestTimeout) ||
+                   response2.status.Equals(CommonData.codeserviceUnavailable) ||
+                   response2.status.Equals(CommonData.codeunauthorized) ||
+                   response2.status.Equals(CommonData.codeunknown))
                     {
                         await DisplayAlert(CommonData.failed, response2.message, "Ok");
                     }
@@ -579,13 +579,13 @@ namespace DordeZo.Screens
                     DAO_RES_ProductVolumeByDealer productVolume = await csr.GetProductVolumeByDealerAPI(productvolbydealerapiurl, jsonString);
 
 
-                    if (productVolume.status.Equals("404") ||
-                     productVolume.status.Equals("500") ||
-                     productVolume.status.Equals("400") ||
-                     productVolume.status.Equals("408") ||
-                     productVolume.status.Equals("503") ||
-                     productVolume.status.Equals("401") ||
-                     productVolume.status.Equals("999"))
+                    if (productVolume.status.Equals(CommonData.codeurlNotFound) ||
+                     productVolume.status.Equals(CommonData.codeinternalServerError) ||
+                     productVolume.status.Equals(CommonData.codebadRequest) ||
+                     productVolume.status.Equals(CommonData.coderequestTimeout) ||
+                     productVolume.status.Equals(CommonData.codeserviceUnavailable) ||
+                     productVolume.status.Equals(CommonData.codeunauthorized) ||
+                     productVolume.status.Equals(CommonData.codeunknown))
                     {
                         await DisplayAlert(CommonData.failed, productVolume.message, "Ok");
                     }

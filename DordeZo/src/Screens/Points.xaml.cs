@@ -87,8 +87,8 @@ namespace DordeZo.Screens
 
                     // Any status in this list shows the service's own message; a 200 fills the
                     // labels; any other status gets the generic unknown-error alert.
-                    if (loyaltyPts.status.Equals("404") || loyaltyPts.status.Equals("500") || loyaltyPts.status.Equals("400") || loyaltyPts.status.Equals("408")
-                        || loyaltyPts.status.Equals("503") || loyaltyPts.status.Equals("401") || loyaltyPts.status.Equals("999"))
+                    if (loyaltyPts.status.Equals(CommonData.codeurlNotFound) || loyaltyPts.status.Equals(CommonData.codeinternalServerError) || loyaltyPts.status.Equals(CommonData.codebadRequest) || loyaltyPts.status.Equals(CommonData.coderequestTimeout)
+                        || loyaltyPts.status.Equals(CommonData.codeserviceUnavailable) || loyaltyPts.status.Equals(CommonData.codeunauthorized) || loyaltyPts.status.Equals(CommonData.codeunknown))
                     {
                         await DisplayAlert(CommonData.failed, loyaltyPts.message, "Ok");
                     }

@@ -124,7 +124,7 @@ namespace DordeZo.Screens
                 // These status codes are treated as service or transport failures. The server
                 // message is shown first, and the notice box is built only after the user closes
                 // the alert, because DisplayAlert is awaited.
-                if (response.status.Equals("404") || response.status.Equals("500") || response.status.Equals("400") || response.status.Equals("408") || response.status.Equals("503") || response.status.Equals("401") || response.status.Equals("999"))
+                if (response.status.Equals(CommonData.codeurlNotFound) || response.status.Equals(CommonData.codeinternalServerError) || response.status.Equals(CommonData.codebadRequest) || response.status.Equals(CommonData.coderequestTimeout) || response.status.Equals(CommonData.codeserviceUnavailable) || response.status.Equals(CommonData.codeunauthorized) || response.status.Equals(CommonData.codeunknown))
                 {
                     await DisplayAlert(CommonData.failed, response.message, "Ok");
                     ContentView View = new ContentView

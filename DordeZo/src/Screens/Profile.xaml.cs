@@ -81,7 +81,7 @@ namespace DordeZo.Screens
                         var profile = await csr.GetProfileDetails(url, jsonString);
                         // Each status listed here shows the server message; any status that is
                         // neither in this list nor 200 gets the generic unknown error instead.
-                        if (profile.status.Equals("404") || profile.status.Equals("500") || profile.status.Equals("400") || profile.status.Equals("408") || profile.status.Equals("503") || profile.status.Equals("401") || profile.status.Equals("999"))
+                        if (profile.status.Equals(CommonData.codeurlNotFound) || profile.status.Equals(CommonData.codeinternalServerError) || profile.status.Equals(CommonData.codebadRequest) || profile.status.Equals(CommonData.coderequestTimeout) || profile.status.Equals(CommonData.codeserviceUnavailable) || profile.status.Equals(CommonData.codeunauthorized) || profile.status.Equals(CommonData.codeunknown))
                         {
                             await DisplayAlert(CommonData.failed, profile.message, "Ok");
                         }

@@ -253,7 +253,7 @@ namespace DordeZo.Screens
                     }
                     if (tabToggle.Equals(1))
                     {
-                        if (response.status.Equals("404") || response.status.Equals("500") || response.status.Equals("400") || response.status.Equals("408") || response.status.Equals("503") || response.status.Equals("401") || response.status.Equals("999"))
+                        if (response.status.Equals(CommonData.codeurlNotFound) || response.status.Equals(CommonData.codeinternalServerError) || response.status.Equals(CommonData.codebadRequest) || response.status.Equals(CommonData.coderequestTimeout) || response.status.Equals(CommonData.codeserviceUnavailable) || response.status.Equals(CommonData.codeunauthorized) || response.status.Equals(CommonData.codeunknown))
                         {
                             await DisplayAlert(CommonData.failed, response.message, "Ok");
                         }
@@ -396,7 +396,7 @@ namespace DordeZo.Screens
                     }
                     else if (tabToggle == 2)
                     {
-                        if (response1.status.Equals("404") || response1.status.Equals("500") || response1.status.Equals("400") || response1.status.Equals("408") || response1.status.Equals("503") || response1.status.Equals("401") || response1.status.Equals("999"))
+                        if (response1.status.Equals(CommonData.codeurlNotFound) || response1.status.Equals(CommonData.codeinternalServerError) || response1.status.Equals(CommonData.codebadRequest) || response1.status.Equals(CommonData.coderequestTimeout) || response1.status.Equals(CommonData.codeserviceUnavailable) || response1.status.Equals(CommonData.codeunauthorized) || response1.status.Equals(CommonData.codeunknown))
                         {
                             await DisplayAlert(CommonData.failed, response1.message, "Ok");
                         }

@@ -59,7 +59,7 @@ namespace DordeZo.Screens.BarCordScan
                 // Status is compared as a string, so the codes must match the service text
                 // exactly: "01" and "1" differ. A null status throws here and lands in the catch
                 // below.
-                if (response.status.Equals("404") || response.status.Equals("500") || response.status.Equals("400") || response.status.Equals("408") || response.status.Equals("503") || response.status.Equals("401") || response.status.Equals("999"))
+                if (response.status.Equals(CommonData.codeurlNotFound) || response.status.Equals(CommonData.codeinternalServerError) || response.status.Equals(CommonData.codebadRequest) || response.status.Equals(CommonData.coderequestTimeout) || response.status.Equals(CommonData.codeserviceUnavailable) || response.status.Equals(CommonData.codeunauthorized) || response.status.Equals(CommonData.codeunknown))
                 {
                     await DisplayAlert(CommonData.failed, response.message, "Ok");
                 }

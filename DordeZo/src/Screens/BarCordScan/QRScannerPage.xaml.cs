@@ -99,9 +99,9 @@ namespace DordeZo.Screens.BarCordScan
                         // The status arrives as a string. These codes show the service's own
                         // message in the failure alert, and any other non-200 status falls to the
                         // final else, which does the same.
-                        if (barCodeScan.status.Equals("404") || barCodeScan.status.Equals("500") || barCodeScan.status.Equals("400")
-                            || barCodeScan.status.Equals("408") || barCodeScan.status.Equals("503")
-                            || barCodeScan.status.Equals("401") || barCodeScan.status.Equals("999"))
+                        if (barCodeScan.status.Equals(CommonData.codeurlNotFound) || barCodeScan.status.Equals(CommonData.codeinternalServerError) || barCodeScan.status.Equals(CommonData.codebadRequest)
+                            || barCodeScan.status.Equals(CommonData.coderequestTimeout) || barCodeScan.status.Equals(CommonData.codeserviceUnavailable)
+                            || barCodeScan.status.Equals(CommonData.codeunauthorized) || barCodeScan.status.Equals(CommonData.codeunknown))
                         {
                             await this.DisplayAlert(CommonData.failed, barCodeScan.message, "Ok");
 
@@ -307,9 +307,9 @@ namespace DordeZo.Screens.BarCordScan
 
                         DAO_RES_BarCodeScan barCodeScan = await csr.scanBarCodeAPI(url, jsonString);
                         // Same status handling as the manual path.
-                        if (barCodeScan.status.Equals("404") || barCodeScan.status.Equals("500") || barCodeScan.status.Equals("400")
-                            || barCodeScan.status.Equals("408") || barCodeScan.status.Equals("503")
-                            || barCodeScan.status.Equals("401") || barCodeScan.status.Equals("999"))
+                        if (barCodeScan.status.Equals(CommonData.codeurlNotFound) || barCodeScan.status.Equals(CommonData.codeinternalServerError) || barCodeScan.status.Equals(CommonData.codebadRequest)
+                            || barCodeScan.status.Equals(CommonData.coderequestTimeout) || barCodeScan.status.Equals(CommonData.codeserviceUnavailable)
+                            || barCodeScan.status.Equals(CommonData.codeunauthorized) || barCodeScan.status.Equals(CommonData.codeunknown))
                         {
                             await this.DisplayAlert(CommonData.failed, barCodeScan.message, "Ok");
                             this.zxingOne.IsAnalyzing = true;

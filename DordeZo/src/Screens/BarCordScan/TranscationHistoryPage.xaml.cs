@@ -119,7 +119,7 @@ namespace DordeZo.Screens.BarCordScan
                     jsonResult = await csr.scanHistorySuccessfull(scanHistoryUrl, jsonString);
                     // The listed codes and any other status that is not 200 both show the server's
                     // message. Only "200" touches the list.
-                    if (jsonResult.status.Equals("404") || jsonResult.status.Equals("500") || jsonResult.status.Equals("400") || jsonResult.status.Equals("408") || jsonResult.status.Equals("503") || jsonResult.status.Equals("401") || jsonResult.status.Equals("999"))
+                    if (jsonResult.status.Equals(CommonData.codeurlNotFound) || jsonResult.status.Equals(CommonData.codeinternalServerError) || jsonResult.status.Equals(CommonData.codebadRequest) || jsonResult.status.Equals(CommonData.coderequestTimeout) || jsonResult.status.Equals(CommonData.codeserviceUnavailable) || jsonResult.status.Equals(CommonData.codeunauthorized) || jsonResult.status.Equals(CommonData.codeunknown))
                     {
                         await DisplayAlert(CommonData.failed, jsonResult.message, "Ok");
                     }
@@ -192,7 +192,7 @@ namespace DordeZo.Screens.BarCordScan
                     // The unsuccessful branch reuses the same service call and result type. Only
                     // the URL path differs.
                     jsonResult = await csr.scanHistorySuccessfull(scanHistoryUrl, jsonString);
-                    if (jsonResult.status.Equals("404") || jsonResult.status.Equals("500") || jsonResult.status.Equals("400") || jsonResult.status.Equals("408") || jsonResult.status.Equals("503") || jsonResult.status.Equals("401") || jsonResult.status.Equals("999"))
+                    if (jsonResult.status.Equals(CommonData.codeurlNotFound) || jsonResult.status.Equals(CommonData.codeinternalServerError) || jsonResult.status.Equals(CommonData.codebadRequest) || jsonResult.status.Equals(CommonData.coderequestTimeout) || jsonResult.status.Equals(CommonData.codeserviceUnavailable) || jsonResult.status.Equals(CommonData.codeunauthorized) || jsonResult.status.Equals(CommonData.codeunknown))
                     {
                         await DisplayAlert(CommonData.failed, jsonResult.message, "Ok");
                     }

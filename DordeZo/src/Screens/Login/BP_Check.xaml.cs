@@ -71,7 +71,7 @@ namespace DordeZo.Screens.Login
                         // These status codes carry no usable data object, so the check must run
                         // before any access to data.code, which would otherwise throw and land in
                         // the catch block.
-                        if (response.status.Equals("404") || response.status.Equals("500") || response.status.Equals("400") || response.status.Equals("408") || response.status.Equals("503") || response.status.Equals("401") || response.status.Equals("999"))
+                        if (response.status.Equals(CommonData.codeurlNotFound) || response.status.Equals(CommonData.codeinternalServerError) || response.status.Equals(CommonData.codebadRequest) || response.status.Equals(CommonData.coderequestTimeout) || response.status.Equals(CommonData.codeserviceUnavailable) || response.status.Equals(CommonData.codeunauthorized) || response.status.Equals(CommonData.codeunknown))
                         {
                             await DisplayAlert(CommonData.failed, response.message, "Ok");
                             // Returning here still runs the finally block, so the button and

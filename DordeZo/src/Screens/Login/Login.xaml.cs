@@ -93,7 +93,7 @@ namespace DordeZo.Screens.Login
                     //converting request(DAO_REQ_Authenticate) to json
                     string postData = JsonConvert.SerializeObject(validatepasswrd);
                     response = await csr.ValidatePassword(CommonData.apigeeBaseUri + "SignUp", postData);
-                    if (response.status.Equals("404") || response.status.Equals("500") || response.status.Equals("400") || response.status.Equals("408") || response.status.Equals("503") || response.status.Equals("401") || response.status.Equals("999"))
+                    if (response.status.Equals(CommonData.codeurlNotFound) || response.status.Equals(CommonData.codeinternalServerError) || response.status.Equals(CommonData.codebadRequest) || response.status.Equals(CommonData.coderequestTimeout) || response.status.Equals(CommonData.codeserviceUnavailable) || response.status.Equals(CommonData.codeunauthorized) || response.status.Equals(CommonData.codeunknown))
                     {
                         // Request Fails
                         await DisplayAlert(CommonData.failed, "Invalid password", "Ok");
@@ -189,7 +189,7 @@ namespace DordeZo.Screens.Login
                     var postData = JsonConvert.SerializeObject(otpRequest);
                     var uri = CommonData.apigeeBaseUri + "ForgotPassword?IP_CONTRACTOR=" + bpNumber;
                     responseForgotPassword = await csr.ForgotPassword(uri, postData);
-                    if (responseForgotPassword.status.Equals("404") || responseForgotPassword.status.Equals("500") || responseForgotPassword.status.Equals("400") || responseForgotPassword.status.Equals("408") || responseForgotPassword.status.Equals("503") || responseForgotPassword.status.Equals("401") || responseForgotPassword.status.Equals("999"))
+                    if (responseForgotPassword.status.Equals(CommonData.codeurlNotFound) || responseForgotPassword.status.Equals(CommonData.codeinternalServerError) || responseForgotPassword.status.Equals(CommonData.codebadRequest) || responseForgotPassword.status.Equals(CommonData.coderequestTimeout) || responseForgotPassword.status.Equals(CommonData.codeserviceUnavailable) || responseForgotPassword.status.Equals(CommonData.codeunauthorized) || responseForgotPassword.status.Equals(CommonData.codeunknown))
                     {
                         // Request Fails
                         await DisplayAlert(CommonData.failed, responseForgotPassword.message, "Ok");

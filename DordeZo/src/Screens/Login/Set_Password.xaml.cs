@@ -87,7 +87,7 @@ namespace DordeZo.Screens.Login
                         string jsonString = JsonConvert.SerializeObject(setpassword);
                         response = await csr.Set_Password(CommonData.apigeeBaseUri + "ValidateOtp", jsonString);
 
-                        if (response.status.Equals("404") || response.status.Equals("500") || response.status.Equals("400") || response.status.Equals("408") || response.status.Equals("503") || response.status.Equals("401") || response.status.Equals("999"))
+                        if (response.status.Equals(CommonData.codeurlNotFound) || response.status.Equals(CommonData.codeinternalServerError) || response.status.Equals(CommonData.codebadRequest) || response.status.Equals(CommonData.coderequestTimeout) || response.status.Equals(CommonData.codeserviceUnavailable) || response.status.Equals(CommonData.codeunauthorized) || response.status.Equals(CommonData.codeunknown))
                         {
                             await DisplayAlert(CommonData.failed, response.message, "Ok");
                         }
