@@ -114,7 +114,8 @@ namespace DordeZo.Screens.Login
                 {
                     actLoadIndicator.IsRunning = false;
                     actLoadIndicator.IsVisible = false;
-                    buttonClicked = false;                    IsBusy = false;
+                    buttonClicked = false;
+                    IsBusy = false;
                 }
             }
         }
