@@ -41,10 +41,10 @@ namespace DordeZo.Common
 		}
 
 		/// <summary>
-		/// Despite the name, this overload POSTs. The data is sent as a UTF-8 JSON body, and
-		/// StringContent throws on a null string, so callers must pass at least an empty string.
+		/// POSTs the data as a UTF-8 JSON body. StringContent throws on a null string, so callers
+		/// must pass at least an empty string.
 		/// </summary>
-		public async System.Threading.Tasks.Task<HttpResponseMessage> getGetResult(string url, string data){
+		public async System.Threading.Tasks.Task<HttpResponseMessage> getPostResult(string url, string data){
 			StringContent content = new StringContent(data, System.Text.Encoding.UTF8, "application/json" );
 			return await client.PostAsync (url, content);
 		}
@@ -57,7 +57,7 @@ namespace DordeZo.Common
 		/// DeserializeObject return null, and a body that is not valid JSON throws.
 		/// </summary>
 		public async System.Threading.Tasks.Task<DAO_RES_BP_Check> ProcessBPCheck(string url, string requestcontent){
-			var response  = await getGetResult (url, requestcontent);
+			var response  = await getPostResult (url, requestcontent);
 			// IsSuccessStatusCode covers 200 through 299, so 204 with no body also takes this
 			// branch.
 			if (response.IsSuccessStatusCode) {
@@ -88,7 +88,7 @@ namespace DordeZo.Common
 		/// body once the request is sent.
 		/// </summary>
 		public async System.Threading.Tasks.Task<DAO_RES_Validate_OTP> ValidateOTP(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <DAO_RES_Validate_OTP>(content);
@@ -111,7 +111,7 @@ namespace DordeZo.Common
 
 
 		public async System.Threading.Tasks.Task<DAO_RES_Set_Password> Set_Password(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <DAO_RES_Set_Password>(content);
@@ -134,7 +134,7 @@ namespace DordeZo.Common
 
 
 		public async System.Threading.Tasks.Task<DAO_RES_Authenticate> ValidatePassword(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <DAO_RES_Authenticate>(content);
@@ -157,7 +157,7 @@ namespace DordeZo.Common
 
 
 		public async System.Threading.Tasks.Task<DAO_RES_ForgotPassword> ForgotPassword(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <DAO_RES_ForgotPassword>(content);
@@ -189,7 +189,7 @@ namespace DordeZo.Common
 				// Writes the request body and the URL to the console before sending.
 				System.Console.WriteLine("content GetProductVolumeByDealerAPI:>"+content);
 				System.Console.WriteLine("url GetProductVolumeByDealerAPI:>"+url);
-				var response  = await getGetResult (url, content);
+				var response  = await getPostResult (url, content);
 				// Logs the HttpResponseMessage's text form, which holds the status line and
 				// headers, not the body.
 				System.Console.WriteLine("response GetProductsAPI:>" + response);
@@ -225,7 +225,7 @@ namespace DordeZo.Common
 		/// Typed profile call with the standard status mapping; exceptions propagate to the caller.
 		/// </summary>
 		public async System.Threading.Tasks.Task<Profile_Response> GetProfileDetails(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <Profile_Response>(content);
@@ -253,7 +253,7 @@ namespace DordeZo.Common
 		/// so the caller can parse either case the same way.
 		/// </summary>
 		public async System.Threading.Tasks.Task<String> Points(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				// The success body is returned exactly as received; an empty body yields an empty
@@ -281,7 +281,7 @@ namespace DordeZo.Common
 		/// Typed loyalty points call; unlike Points, the success body is deserialized here.
 		/// </summary>
 		public async System.Threading.Tasks.Task<LoyaltyPoints_Response> GetLoyaltyPoints(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <LoyaltyPoints_Response>(content);
@@ -308,7 +308,7 @@ namespace DordeZo.Common
 		/// console before it is returned.
 		/// </summary>
 		public async System.Threading.Tasks.Task<DAO_RES_DealerSelection> DealerSelection(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				var responseObject = JsonConvert.DeserializeObject <DAO_RES_DealerSelection>(content);
@@ -338,7 +338,7 @@ namespace DordeZo.Common
 		/// DAO_RES_VTTransactions, so a caller can always read status and message from the string.
 		/// </summary>
 		public async System.Threading.Tasks.Task<String> VTTransctions(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return content;
@@ -364,7 +364,7 @@ namespace DordeZo.Common
 		/// Typed counterpart for DPU transactions with the standard status mapping.
 		/// </summary>
 		public async System.Threading.Tasks.Task<DAO_RES_DPUTransactions> GetDPUTransctions(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <DAO_RES_DPUTransactions>(content);
@@ -391,7 +391,7 @@ namespace DordeZo.Common
 		/// fields, not those of a dealer type.
 		/// </summary>
 		public async System.Threading.Tasks.Task<String> AddDelPreferredDealer(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return content;
@@ -417,7 +417,7 @@ namespace DordeZo.Common
 		/// DAO_RES_VolumeAvailable, the same type GetProductsAPI returns already deserialized.
 		/// </summary>
 		public async System.Threading.Tasks.Task<String> AvailableVolume(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return content;
@@ -443,7 +443,7 @@ namespace DordeZo.Common
 		/// Dealer search with the standard mapping; exceptions are not caught here.
 		/// </summary>
 		public async System.Threading.Tasks.Task<DAO_RES_SearchDealer> SearchDealer(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <DAO_RES_SearchDealer>(content);
@@ -468,7 +468,7 @@ namespace DordeZo.Common
 		/// Typed preferred-dealer call; the returned object is newly built from the reply.
 		/// </summary>
 		public async System.Threading.Tasks.Task<DAO_RES_PreferredDealer> postPreferredDealer(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <DAO_RES_PreferredDealer>(content);
@@ -493,7 +493,7 @@ namespace DordeZo.Common
 		/// Product summary call with the standard status mapping.
 		/// </summary>
 		public async System.Threading.Tasks.Task<DAO_ProductSummary_Response> GetProductSummaryDetails(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <DAO_ProductSummary_Response>(content);
@@ -519,7 +519,7 @@ namespace DordeZo.Common
 		/// the caller not knowing whether the server processed the request.
 		/// </summary>
 		public async System.Threading.Tasks.Task<DAO_RES_RaiseDPUTransaction> RaiseDPU(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <DAO_RES_RaiseDPUTransaction>(content);
@@ -545,7 +545,7 @@ namespace DordeZo.Common
 		/// deserialize to that type in both cases.
 		/// </summary>
 		public async System.Threading.Tasks.Task<string> ChangePassword(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return content;
@@ -570,7 +570,7 @@ namespace DordeZo.Common
 		/// Token barcode summary call with the standard status mapping.
 		/// </summary>
 		public async System.Threading.Tasks.Task<DAO_RES_TokenBarcodeSummary> TokenDashBoard(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <DAO_RES_TokenBarcodeSummary>(content);
@@ -595,7 +595,7 @@ namespace DordeZo.Common
 		/// Successful transaction history call; only 2xx replies are deserialized.
 		/// </summary>
 		public async System.Threading.Tasks.Task<DAO_RES_SuccessfullTransactionHistory> scanHistorySuccessfull(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <DAO_RES_SuccessfullTransactionHistory>(content);
@@ -621,7 +621,7 @@ namespace DordeZo.Common
 		/// requests.
 		/// </summary>
 		public async System.Threading.Tasks.Task<DAO_RES_BarCodeScan> scanBarCodeAPI(string url, string content){
-			var response  = await getGetResult (url, content);
+			var response  = await getPostResult (url, content);
 			if (response.IsSuccessStatusCode) {
 				content = await response.Content.ReadAsStringAsync ();
 				return JsonConvert.DeserializeObject <DAO_RES_BarCodeScan>(content);
@@ -650,7 +650,7 @@ namespace DordeZo.Common
 			try{
 				System.Console.WriteLine("content GetProductVolumeByDealerAPI:>"+content);
 				System.Console.WriteLine("url GetProductVolumeByDealerAPI:>"+url);
-				var response  = await getGetResult (url, content);
+				var response  = await getPostResult (url, content);
 				// As above, this prints only the status line and headers.
 				System.Console.WriteLine("response GetProductVolumeByDealerAPI:>" + response);
 				if (response.IsSuccessStatusCode) {
