@@ -145,13 +145,13 @@ namespace DordeZo.Screens
                         Source = "details_box.png"
                     };
 
-                    StackLayout stkvw8 = new StackLayout
+                    StackLayout stkNoSummary = new StackLayout
                     {
                         HorizontalOptions = LayoutOptions.CenterAndExpand,
                         VerticalOptions = LayoutOptions.CenterAndExpand
                     };
 
-                    Label avlblTxt = new Label
+                    Label lblNoSummary = new Label
                     {
                         Text = "NO SUMMARY FOUND.",
                         TextColor = Color.FromHex("572F8C"),
@@ -163,7 +163,7 @@ namespace DordeZo.Screens
                         XAlign = TextAlignment.Center
                     };
 
-                    stkvw8.Children.Add(avlblTxt);
+                    stkNoSummary.Children.Add(lblNoSummary);
                     // The background image fills the whole RelativeLayout. Its width and height
                     // are taken from the parent at layout time.
                     relayout.Children.Add(box,
@@ -175,7 +175,7 @@ namespace DordeZo.Screens
                     // The text stack is pinned to the box's top-left corner and takes the box's
                     // width. The height is left null, so it sizes to the label's 70 height
                     // request, and the label's centred alignment puts the text in the middle.
-                    relayout.Children.Add(stkvw8,
+                    relayout.Children.Add(stkNoSummary,
                                             Constraint.RelativeToView(box, (parent, sibling) => {
                                                 return sibling.X;
                                             }),
@@ -783,13 +783,13 @@ namespace DordeZo.Screens
                 Source = "details_box.png"
             };
 
-            StackLayout stkvw8 = new StackLayout
+            StackLayout stkNoSummary = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand
             };
 
-            Label avlblTxt = new Label
+            Label lblNoSummary = new Label
             {
                 Text = "NO SUMMARY FOUND.",
                 TextColor = Color.FromHex("572F8C"),
@@ -801,14 +801,14 @@ namespace DordeZo.Screens
                 XAlign = TextAlignment.Center
             };
 
-            stkvw8.Children.Add(avlblTxt);
+            stkNoSummary.Children.Add(lblNoSummary);
             emptyRelayout.Children.Add(box,
                                 Constraint.Constant(0),
                                 Constraint.Constant(0),
                                 Constraint.RelativeToParent((parent) => { return parent.Width; }),
                                 Constraint.RelativeToParent((parent) => { return parent.Height; }));
 
-            emptyRelayout.Children.Add(stkvw8,
+            emptyRelayout.Children.Add(stkNoSummary,
                                     Constraint.RelativeToView(box, (parent, sibling) => {
                                         return sibling.X;
                                     }),
@@ -849,13 +849,13 @@ namespace DordeZo.Screens
                 Source = "details_box.png"
             };
 
-            StackLayout stkvw8 = new StackLayout
+            StackLayout stkNoSummary = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand
             };
 
-            Label avlblTxt = new Label
+            Label lblNoSummary = new Label
             {
                 Text = "NO SUMMARY FOUND.",
                 TextColor = Color.FromHex("572F8C"),
@@ -867,14 +867,14 @@ namespace DordeZo.Screens
                 XAlign = TextAlignment.Center
             };
 
-            stkvw8.Children.Add(avlblTxt);
+            stkNoSummary.Children.Add(lblNoSummary);
             relayout.Children.Add(box,
                                 Constraint.Constant(0),
                                 Constraint.Constant(0),
                                 Constraint.RelativeToParent((parent) => { return parent.Width; }),
                                 Constraint.RelativeToParent((parent) => { return parent.Height; }));
 
-            relayout.Children.Add(stkvw8,
+            relayout.Children.Add(stkNoSummary,
                                     Constraint.RelativeToView(box, (parent, sibling) => {
                                         return sibling.X;
                                     }),
@@ -915,13 +915,13 @@ namespace DordeZo.Screens
                 Source = "details_box.png"
             };
 
-            StackLayout stkvw8 = new StackLayout
+            StackLayout stkNoSummary = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand
             };
 
-            Label avlblTxt = new Label
+            Label lblNoSummary = new Label
             {
                 Text = "NO SUMMARY FOUND.",
                 TextColor = Color.FromHex("572F8C"),
@@ -933,14 +933,14 @@ namespace DordeZo.Screens
                 XAlign = TextAlignment.Center
             };
 
-            stkvw8.Children.Add(avlblTxt);
+            stkNoSummary.Children.Add(lblNoSummary);
             relayout.Children.Add(box,
                                 Constraint.Constant(0),
                                 Constraint.Constant(0),
                                 Constraint.RelativeToParent((parent) => { return parent.Width; }),
                                 Constraint.RelativeToParent((parent) => { return parent.Height; }));
 
-            relayout.Children.Add(stkvw8,
+            relayout.Children.Add(stkNoSummary,
                                     Constraint.RelativeToView(box, (parent, sibling) => {
                                         return sibling.X;
                                     }),
@@ -993,13 +993,13 @@ namespace DordeZo.Screens
                 Source = "details_box.png"
             };
 
-            StackLayout stkvw8 = new StackLayout
+            StackLayout stkNoSummary = new StackLayout
             {
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.CenterAndExpand
             };
 
-            Label avlblTxt = new Label
+            Label lblNoSummary = new Label
             {
                 Text = "NO SUMMARY FOUND.",
                 TextColor = Color.FromHex("572F8C"),
@@ -1011,14 +1011,14 @@ namespace DordeZo.Screens
                 XAlign = TextAlignment.Center
             };
 
-            stkvw8.Children.Add(avlblTxt);
+            stkNoSummary.Children.Add(lblNoSummary);
             relayout.Children.Add(box,
                                 Constraint.Constant(0),
                                 Constraint.Constant(0),
                                 Constraint.RelativeToParent((parent) => { return parent.Width; }),
                                 Constraint.RelativeToParent((parent) => { return parent.Height; }));
 
-            relayout.Children.Add(stkvw8,
+            relayout.Children.Add(stkNoSummary,
                                     Constraint.RelativeToView(box, (parent, sibling) => {
                                         return sibling.X;
                                     }),
